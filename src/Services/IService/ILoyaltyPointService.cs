@@ -1,0 +1,15 @@
+using Jalvalia.Models;
+
+namespace Jalvalia.Services.IService
+{
+    /// <summary>
+    /// Loyalty point lookup.
+    /// </summary>
+    public interface ILoyaltyPointService
+    {
+        /// <summary>
+        /// Synchronous despite its name, so it blocks the caller until it returns.
+        /// </summary>
+        LoyaltyPoints GetLoyaltyPointsAsync(string authToken);
+    }
+}

@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Jalvalia.Views
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class SignUpView : ContentPage
+	{
+		/// <summary>
+		/// Binding context comes from ViewModelLocator.AutoWireViewModel in the XAML, not here.
+		/// </summary>
+		public SignUpView()
+		{
+			// Must run before any named element or binding is used.
+			InitializeComponent();
+		}
+	}
+}
