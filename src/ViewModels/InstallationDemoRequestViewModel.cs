@@ -3,7 +3,6 @@ using Jalvalia.Enums;
 using Jalvalia.Helpers;
 using Jalvalia.Models;
 using Jalvalia.Services.IService;
-using Jalvalia.Services.Model;
 using Jalvalia.ViewModels.Base;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Acr.UserDialogs;
 using Jalvalia.Helpers;
 using Jalvalia.Models;
 using Jalvalia.Services.IService;
-using Jalvalia.Services.IService.Base;
 using Jalvalia.ViewModels.Base;
 using Xamarin.Forms;
 using Settings = Jalvalia.Helpers.Settings;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Jalvalia.Helpers;
 using Jalvalia.Models;
 using Jalvalia.Services.IService;
-using Jalvalia.Services.IService.Base;
 using Jalvalia.ViewModels.Base;
 using Xamarin.Forms;
 using Settings = Jalvalia.Helpers.Settings;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Jalvalia.Models;
 using Jalvalia.Services.IService;
-using Jalvalia.Services.IService.Base;
 using Jalvalia.ViewModels.Base;
 using Xamarin.Forms;
 

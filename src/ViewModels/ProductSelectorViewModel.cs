@@ -1,8 +1,5 @@
 using Jalvalia.Helpers;
 using Jalvalia.Models;
-using Jalvalia.Models.Base;
-using Jalvalia.Pages;
-using Jalvalia.Pages.Login;
 using Jalvalia.Services.IService;
 using System;
 using System.Collections.ObjectModel;

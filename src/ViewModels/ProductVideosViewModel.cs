@@ -1,8 +1,4 @@
-using Jalvalia.Extensions;
 using Jalvalia.Helpers;
-using Jalvalia.Pages;
-using Jalvalia.Pages.Products;
-using Jalvalia.Services.Services;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -1,7 +1,5 @@
-using Jalvalia.Extensions;
 using Jalvalia.Helpers;
 using Jalvalia.Models;
-using Jalvalia.Models.Base;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -1,8 +1,5 @@
-using Jalvalia.Extensions;
 using Jalvalia.Helpers;
 using Jalvalia.Models;
-using Jalvalia.Models.Base;
-using Jalvalia.Pages.Dashboard;
 using Jalvalia.Services.IService;
 using System;
 using System.Collections.Generic;

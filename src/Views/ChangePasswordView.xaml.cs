@@ -1,8 +1,6 @@
 using System;
 using Jalvalia.Controls;
-using Jalvalia.Controls.Effects;
 using Jalvalia.Helpers;
-using Jalvalia.Services.Experigen;
 using Jalvalia.ViewModels;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;

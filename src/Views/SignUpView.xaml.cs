@@ -8,6 +8,7 @@ namespace Jalvalia.Views
 	{
 		/// <summary>
 		/// Binding context comes from ViewModelLocator.AutoWireViewModel in the XAML, not here.
+		/// Markup is compiled ahead of time because of the XamlCompilation attribute.
 		/// </summary>
 		public SignUpView()
 		{

@@ -14,9 +14,9 @@ namespace Jalvalia.Services.IService
         /// <summary>
         /// Each call here should be matched by a later HideLoading call.
         /// </summary>
-        void ShowLoading(string title, MaskType maskType);
+        void ShowLoading(string title = null, MaskType maskType = MaskType.Black);
         void HideLoading();
-        Task<string> DisplayActionSheet(string title,string cancel,string destructive,string[] buttons);
+        Task<string> DisplayActionSheet(string title,string cancel,string destructive,params string[] buttons);
         /// <summary>
         /// Disposing the returned handle dismisses the toast.
         /// </summary>

@@ -37,7 +37,7 @@ namespace Jalvalia.Services.Service
 			UserDialogs.Instance.HideLoading();
 		}
 
-		public async Task<string> DisplayActionSheet(string title, string cancel, string destructive, string[] buttons)
+		public async Task<string> DisplayActionSheet(string title, string cancel, string destructive, params string[] buttons)
 		{
 			// The null is the cancellation token argument. The result is the label of the button
 			// the user tapped.

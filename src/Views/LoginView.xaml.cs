@@ -1,14 +1,15 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+
 namespace Jalvalia.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SignUpView : ContentPage
+    public partial class LoginView : ContentPage
     {
         /// <summary>
-        /// Markup is compiled ahead of time because of the XamlCompilation attribute.
+        /// Binding context comes from ViewModelLocator.AutoWireViewModel in the XAML.
         /// </summary>
-        public SignUpView()
+        public LoginView()
         {
             InitializeComponent();
         }

@@ -1,0 +1,22 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace Jalvalia.Converters
+{
+    /// <summary>
+    /// Shows a date as "MMM dd, yyyy"; no date shows as an empty text.
+    /// </summary>
+    public class DateToStringConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is DateTime date && date != DateTime.MinValue ? date.ToString("MMM dd, yyyy", CultureInfo.InvariantCulture) : string.Empty;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

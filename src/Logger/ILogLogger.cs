@@ -1,0 +1,8 @@
+namespace Jalvalia.Logger
+{
+    public interface ILogLogger
+    {
+        void Error(string message);
+        void Fatal(string message);
+    }
+}

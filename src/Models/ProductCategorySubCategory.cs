@@ -1,0 +1,7 @@
+namespace Jalvalia.Models
+{
+    public class ProductCategorySubCategory
+    {
+        public string ProductCategorySubCategoryName { get; set; }
+    }
+}

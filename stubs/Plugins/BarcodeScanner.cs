@@ -1,0 +1,19 @@
+// Stand-in for ZXing.Mobile (ZXing.Net.Mobile): the scanner reads the text of the scanned code as one
+// line of input; an empty answer or the end of input cancels. The result is ZXing.Net's own Result.
+using System.Threading.Tasks;
+using Jalvalia.Stubs;
+
+namespace ZXing.Mobile
+{
+    public class MobileBarcodeScanner
+    {
+        public string TopText { get; set; }
+        public string BottomText { get; set; }
+
+        public Task<Result> Scan()
+        {
+            var text = Prompt.Ask($"[scan] {TopText} {BottomText} (text of the code, empty to cancel)")?.Trim();
+            return Task.FromResult(string.IsNullOrEmpty(text) ? null : new Result(text, null, null, BarcodeFormat.QR_CODE));
+        }
+    }
+}
