@@ -11,6 +11,11 @@ namespace Jalvalia.Helpers
         public static readonly string baseUri = (Environment.GetEnvironmentVariable("JALVALIA_BASE_URI") ?? "http://127.0.0.1:5080").TrimEnd('/');
 
         /// <summary>
+        /// The partner shop's token API for buying online; JALVALIA_PARTNER_URI moves it.
+        /// </summary>
+        public static readonly string partnerApiUri = (Environment.GetEnvironmentVariable("JALVALIA_PARTNER_URI") ?? "http://127.0.0.1:5080").TrimEnd('/');
+
+        /// <summary>
         /// The YouTube Data API (v3) the video lists come from; JALVALIA_YOUTUBE_URI moves it.
         /// </summary>
         public static readonly string youTubeApiUri = (Environment.GetEnvironmentVariable("JALVALIA_YOUTUBE_URI") ?? "http://127.0.0.1:5080/youtube/v3").TrimEnd('/');

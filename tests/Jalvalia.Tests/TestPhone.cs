@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using Jalvalia.Host;
+using Jalvalia.Server;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,6 +23,21 @@ namespace Jalvalia.Tests
         public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "jalvalia-tests", Guid.NewGuid().ToString("N"));
 
         public App App { get; private set; }
+
+        /// <summary>
+        /// The backend stand-in runs in the test process on a free loopback port, for the whole
+        /// run; the app's addresses point at it before any of its code runs.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void StartBackend()
+        {
+            var backend = Backend.Create("http://127.0.0.1:0");
+            backend.StartAsync().GetAwaiter().GetResult();
+            var address = backend.Urls.First();
+            Environment.SetEnvironmentVariable("JALVALIA_BASE_URI", address);
+            Environment.SetEnvironmentVariable("JALVALIA_PARTNER_URI", address);
+            Environment.SetEnvironmentVariable("JALVALIA_YOUTUBE_URI", address + "/youtube/v3");
+        }
 
         public TestPhone(params string[] answers)
         {

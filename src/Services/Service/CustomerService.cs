@@ -223,7 +223,7 @@ namespace Jalvalia.Services.Service
 		{
 			// This is the only call that leaves Constants.baseUri, and the only one that needs
 			// extra headers.
-			string url = "https://partner-api.example/crm/customer_data_post";
+			string url = Constants.partnerApiUri + "/crm/customer_data_post";
 
 			BuyOnlineRes customerValidationRes = null;
 			var stringContent = new StringContent(JsonConvert.SerializeObject(customerDetails), Encoding.UTF8, "application/json");
