@@ -60,6 +60,7 @@ namespace Jalvalia.Views
                 else if (txt == "\t• New Request for Registered Products")
                 {
                     pageType = typeof(MyProductsView);
+                    item.Title = "My Registered Products";
                     item.NoInternetAlertMsg = "Need internet connectivity to create new request for registered products!";
                 }
                 else if (txt == "\t• Service Request History")

@@ -1,3 +1,4 @@
+using Jalvalia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -14,6 +15,29 @@ namespace Jalvalia.Views
 		{
 			// Must run before any named element or binding is used.
 			InitializeComponent();
+
+			// Leaving the mobile number or e-mail checks that it is not registered yet; the rest
+			// of the form opens once both are unique.
+			MobileNumber.Unfocused += MobileNumber_Unfocused;
+			Email.Unfocused += Email_Unfocused;
+		}
+
+		private void MobileNumber_Unfocused(object sender, FocusEventArgs e)
+		{
+			SignUpViewModel vm = BindingContext as SignUpViewModel;
+			if (!string.IsNullOrEmpty(vm.MobileNumber.Value))
+			{
+				vm.ValidateUniqueMobileEmailCommand.Execute("0");
+			}
+		}
+
+		private void Email_Unfocused(object sender, FocusEventArgs e)
+		{
+			SignUpViewModel vm = BindingContext as SignUpViewModel;
+			if (!string.IsNullOrEmpty(vm.Email.Value))
+			{
+				vm.ValidateUniqueMobileEmailCommand.Execute("1");
+			}
 		}
 	}
 }

@@ -70,7 +70,8 @@ namespace Jalvalia.Host
             DependencyService.Register<IImageResizerService, ImageResizerService>();
             DependencyService.Register<IAndroidMethodsService, AndroidMethodsService>();
 
-            MessagingCenter.Subscribe<Page, AlertArguments>(Gate, Page.AlertSignalName, (page, alert) =>
+            // A dialog is answered once the page has moved on, as the user answers later on a phone.
+            MessagingCenter.Subscribe<Page, AlertArguments>(Gate, Page.AlertSignalName, (page, alert) => MainThread.Post(() =>
             {
                 if (alert.Accept == null)
                 {
@@ -79,14 +80,14 @@ namespace Jalvalia.Host
                 }
                 else
                     alert.SetResult(Prompt.Choose($"{alert.Title}: {alert.Message}", alert.Cancel, alert.Accept) == alert.Accept);
-            });
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Gate, Page.ActionSheetSignalName, (page, sheet) =>
+            }));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Gate, Page.ActionSheetSignalName, (page, sheet) => MainThread.Post(() =>
             {
                 var buttons = new System.Collections.Generic.List<string>(sheet.Buttons);
                 if (sheet.Destruction != null)
                     buttons.Add(sheet.Destruction);
                 sheet.SetResult(Prompt.Choose(sheet.Title, sheet.Cancel, buttons.ToArray()));
-            });
+            }));
         }
 
         /// <summary>

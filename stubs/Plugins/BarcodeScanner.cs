@@ -10,10 +10,11 @@ namespace ZXing.Mobile
         public string TopText { get; set; }
         public string BottomText { get; set; }
 
-        public Task<Result> Scan()
+        public async Task<Result> Scan()
         {
+            await Task.Yield();
             var text = Prompt.Ask($"[scan] {TopText} {BottomText} (text of the code, empty to cancel)")?.Trim();
-            return Task.FromResult(string.IsNullOrEmpty(text) ? null : new Result(text, null, null, BarcodeFormat.QR_CODE));
+            return string.IsNullOrEmpty(text) ? null : new Result(text, null, null, BarcodeFormat.QR_CODE);
         }
     }
 }

@@ -33,12 +33,13 @@ namespace Plugin.FilePicker
 
     class ConsoleFilePicker : IFilePicker
     {
-        public Task<FileData> PickFile()
+        public async Task<FileData> PickFile()
         {
+            await Task.Yield();
             var path = Prompt.Ask("[file] path of the file (empty to cancel)")?.Trim();
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
-                return Task.FromResult<FileData>(null);
-            return Task.FromResult(new FileData(Path.GetFileName(path), File.ReadAllBytes(path)));
+                return null;
+            return new FileData(Path.GetFileName(path), File.ReadAllBytes(path));
         }
     }
 }

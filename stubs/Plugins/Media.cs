@@ -45,10 +45,11 @@ namespace Plugin.Media
     {
         public Task<bool> Initialize() => Task.FromResult(true);
 
-        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+        public async Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
+            await Task.Yield();
             var path = Prompt.Ask("[camera] path of the photo (empty to cancel)")?.Trim();
-            return Task.FromResult(string.IsNullOrEmpty(path) || !File.Exists(path) ? null : new MediaFile(path));
+            return string.IsNullOrEmpty(path) || !File.Exists(path) ? null : new MediaFile(path);
         }
     }
 }

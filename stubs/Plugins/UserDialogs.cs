@@ -1,5 +1,6 @@
 // Stand-in for Acr.UserDialogs: the members the app calls. Each dialog prints and reads its answer
-// through Prompt; the loading mask and toasts only print.
+// through Prompt once the caller has moved on, as a dialog on a phone answers later; the loading
+// mask and toasts only print.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -54,31 +55,32 @@ namespace Acr.UserDialogs
 
     class ConsoleUserDialogs : IUserDialogs
     {
-        public Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null)
+        public async Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null)
         {
+            await Task.Yield();
             Prompt.Ask($"[alert] {title}: {message} [{okText ?? "OK"}]");
-            return Task.CompletedTask;
         }
 
-        public Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null)
+        public async Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null)
         {
+            await Task.Yield();
             okText = okText ?? "OK";
-            var answer = Prompt.Choose($"{title}: {message}", cancelText ?? "Cancel", okText);
-            return Task.FromResult(answer == okText);
+            return Prompt.Choose($"{title}: {message}", cancelText ?? "Cancel", okText) == okText;
         }
 
-        public Task<DatePromptResult> DatePromptAsync(DatePromptConfig config, CancellationToken? cancelToken = null)
+        public async Task<DatePromptResult> DatePromptAsync(DatePromptConfig config, CancellationToken? cancelToken = null)
         {
+            await Task.Yield();
             var answer = Prompt.Ask($"[date] yyyy-MM-dd{(config.MaximumDate.HasValue ? ", at most " + config.MaximumDate.Value.ToString("yyyy-MM-dd") : "")} (empty to cancel)");
             var ok = DateTime.TryParseExact(answer?.Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date)
                 && (!config.MaximumDate.HasValue || date <= config.MaximumDate.Value);
-            return Task.FromResult(new DatePromptResult(ok, ok ? date : DateTime.MinValue));
+            return new DatePromptResult(ok, ok ? date : DateTime.MinValue);
         }
 
-        public Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
+        public async Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
         {
-            var choices = destructive == null ? buttons : Append(buttons, destructive);
-            return Task.FromResult(Prompt.Choose(title, cancel, choices));
+            await Task.Yield();
+            return Prompt.Choose(title, cancel, destructive == null ? buttons : Append(buttons, destructive));
         }
 
         static string[] Append(string[] buttons, string last)

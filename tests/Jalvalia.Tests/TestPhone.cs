@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using Jalvalia.Host;
 using Jalvalia.Server;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -57,6 +59,123 @@ namespace Jalvalia.Tests
         }
 
         public string Output => output.ToString();
+
+        /// <summary>
+        /// Waits for the page the user sees to be a T, and returns it.
+        /// </summary>
+        public T Shows<T>() where T : Page
+        {
+            Assert.True(Phone.WaitFor(() => Phone.CurrentPage is T), $"expected {typeof(T).Name}, at {Phone.CurrentPage?.GetType().Name}\n{Output}");
+            return (T)Phone.CurrentPage;
+        }
+
+        /// <summary>
+        /// Waits for the phone to print the text (a page, dialog, toast or launch).
+        /// </summary>
+        public void Printed(string text) =>
+            Assert.True(Phone.WaitFor(() => Output.Contains(text)), $"expected \"{text}\" in\n{Output}");
+
+        public TViewModel ViewModel<TViewModel>() => Phone.MainThread.Invoke(() => (TViewModel)Phone.CurrentPage.BindingContext);
+
+        /// <summary>
+        /// The last one-time code the backend sent to this mobile number.
+        /// </summary>
+        public string CodeSentTo(string mobile)
+        {
+            Printed($"to {mobile}: ");
+            return Regex.Matches(Output, $@"to {mobile}: (\d{{6}})").Last().Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Taps what shows the text on the current page: a toolbar item or button, else the label,
+        /// span or entry whose own tap recognizer, or the nearest one around it, takes the tap.
+        /// </summary>
+        public void Tap(string text) => Phone.MainThread.Invoke(() =>
+        {
+            var page = Phone.CurrentPage;
+            var item = page.ToolbarItems.FirstOrDefault(t => t.Text == text);
+            if (item != null)
+            {
+                ((IMenuItemController)item).Activate();
+                return;
+            }
+            var button = page.Descendants().OfType<Button>().FirstOrDefault(b => b.Text == text && b.IsEnabled);
+            if (button != null)
+            {
+                ((IButtonController)button).SendClicked();
+                return;
+            }
+            foreach (var shown in page.Descendants().OfType<View>())
+            {
+                var label = shown as Label;
+                var span = label?.FormattedText?.Spans.FirstOrDefault(sp => sp.Text == text);
+                if (label?.Text != text && span == null && (shown as Entry)?.Text != text)
+                    continue;
+                var tap = span?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                Element view = shown;
+                while (tap == null && view is View v)
+                {
+                    tap = v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    view = tap == null ? v.Parent : v;
+                }
+                if (tap != null)
+                {
+                    tap.SendTapped((View)view);
+                    return;
+                }
+            }
+            throw new InvalidOperationException($"nothing to tap shows \"{text}\" on {page.GetType().Name}");
+        });
+
+        /// <summary>
+        /// Types into the named entry as a user does: focus it, type, leave it.
+        /// </summary>
+        public void Type(string entryName, string text) => Phone.MainThread.Invoke(() =>
+        {
+            var entry = Phone.CurrentPage.FindByName<InputView>(entryName);
+            entry.Focus();
+            entry.Text = text;
+            entry.Unfocus();
+        });
+
+        /// <summary>
+        /// Picks the item in the named list, as a tap on its row does.
+        /// </summary>
+        public void Pick(string listName, Func<object, bool> which) => Phone.MainThread.Invoke(() =>
+        {
+            var list = Phone.CurrentPage.FindByName<ListView>(listName);
+            list.SelectedItem = list.ItemsSource.Cast<object>().First(which);
+        });
+
+        /// <summary>
+        /// Starts the app once more on the same data folder, as after the app was ended.
+        /// </summary>
+        public TestPhone Restart() => Start();
+
+        /// <summary>
+        /// The back arrow of the navigation bar: the page on top is popped.
+        /// </summary>
+        public void NavigateBack() => Phone.MainThread.Invoke(() => Phone.CurrentPage.Navigation.PopAsync());
+
+        /// <summary>
+        /// Picks the side menu's entry with this title (or, when its title has changed, the entry
+        /// that opens this page), and waits until the menu has handled it.
+        /// </summary>
+        public void Menu(string title, Type page = null)
+        {
+            ListView list = null;
+            Phone.MainThread.Invoke(() =>
+            {
+                list = ((Jalvalia.Views.MainView)Phone.App.MainPage).FindByName<Jalvalia.Views.MainMasterView>("MasterView").ListView;
+                list.SelectedItem = list.ItemsSource.Cast<Jalvalia.Models.MainPageMenuItem>().First(i => i.Title == title || i.TargetType == page);
+            });
+            Assert.True(Phone.WaitFor(() => list.SelectedItem == null));
+        }
+
+        /// <summary>
+        /// The hardware back button.
+        /// </summary>
+        public void Back() => Phone.MainThread.Invoke(() => Phone.App.MainPage.SendBackButtonPressed());
 
         public void Dispose()
         {

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Jalvalia.Tests
+{
+    /// <summary>
+    /// Customers made on the backend stand-in, each with its own mobile number and e-mail, for the
+    /// jobs that start signed in.
+    /// </summary>
+    public class Customer
+    {
+        static readonly HttpClient Client = new HttpClient();
+        static int next = new Random().Next(10000000, 80000000);
+
+        public string Mobile { get; } = "9" + Interlocked.Increment(ref next).ToString("D9");
+        public string Email => $"c{Mobile}@example.com";
+        public string Password { get; set; } = "secret123";
+        public string FirstName { get; } = "Asha";
+        public string LastName { get; } = "Rao";
+        public string Id { get; private set; }
+
+        /// <summary>
+        /// Signs up and validates the code, as the sign-up pages do.
+        /// </summary>
+        public static Customer Registered()
+        {
+            var customer = new Customer();
+            var reply = Post("/consumerAppRegisterCustomer", new
+            {
+                Salutation = 1, FName = customer.FirstName, LName = customer.LastName, Mob = customer.Mobile, UName = customer.Email, Pwd = customer.Password
+            });
+            customer.Id = (string)Post("/consumerAppValidatedOTP", new { REC_ID = (string)reply["RecId"] })["CONT_ID"];
+            return customer;
+        }
+
+        public static JToken Post(string path, object body)
+        {
+            var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+            var response = Client.PostAsync(Environment.GetEnvironmentVariable("JALVALIA_BASE_URI") + path, content).Result;
+            return JToken.Parse(response.Content.ReadAsStringAsync().Result);
+        }
+
+        /// <summary>
+        /// What the app keeps after this customer signs in, so a start shows Welcome.
+        /// </summary>
+        public void StoreSignIn(string dataFolder, string pinCode = "")
+        {
+            Directory.CreateDirectory(dataFolder);
+            File.WriteAllText(Path.Combine(dataFolder, "properties.json"), JsonConvert.SerializeObject(new
+            {
+                UserName = Email, Password, CustomerId = Id, FirstName, LastName, MobileNumber = Mobile, PinCode = pinCode
+            }));
+        }
+    }
+}
