@@ -329,10 +329,10 @@ namespace Jalvalia.ViewModels
             {
                 var buttons = SalutationButtons;
                 var selectedSalutation = await DialogService.DisplayActionSheet("Please select any one", "", null, buttons);
-                // Any answer other than "Cancel" is shown as picked; a cancel falls back to "Mr."
-                // on screen but leaves _salutationValue at its earlier value, since "Cancel"
+                // Any answer other than the empty cancel label is shown as picked; a cancel falls
+                // back to "Mr." on screen but leaves _salutationValue at its earlier value, since ""
                 // matches none of the branches below.
-                SelectedSalutation = (selectedSalutation != "Cancel") ? selectedSalutation : buttons[1];
+                SelectedSalutation = (selectedSalutation != "") ? selectedSalutation : buttons[1];
                 if (selectedSalutation == buttons[0])
                 {
                     _salutationValue = Salutation.Miss;

@@ -44,9 +44,11 @@ namespace Jalvalia.Host
                     Init();
                 DataFolder = dataFolder;
                 Closed = new ManualResetEvent(false);
-                shown = null;
                 MainThread.Invoke(() =>
                 {
+                    // The page of an app started before goes away with it.
+                    shown?.SendDisappearing();
+                    shown = null;
                     App = new App();
                     App.DescendantAdded += (s, e) => Hook(e.Element);
                     App.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) ShowCurrentPage(); };

@@ -38,6 +38,20 @@ namespace Jalvalia.Tests
             return customer;
         }
 
+        /// <summary>
+        /// Adds an address at this pin code, as the address form does; returns its pin code id.
+        /// </summary>
+        public string AddAddress(string street, string pinCode)
+        {
+            var pin = Post("/ConsumerAppPinCodeMaster", new { PinCode = pinCode })[0];
+            Post("/ConsumerAppAddNewAddress", new
+            {
+                ADDRESS_TYPE = 1, CUSTOMER_ID = Id, STREET1 = street, STATE_ID = pin["StateGuId"], DISTRICT_ID = pin["DISTRICT_ID"],
+                CITY_ID = pin["CityGuId"], PINCODE_ID = pin["PinCodeGuId"]
+            });
+            return (string)pin["PinCodeGuId"];
+        }
+
         public static JToken Post(string path, object body)
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");

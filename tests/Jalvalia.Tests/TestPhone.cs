@@ -54,6 +54,9 @@ namespace Jalvalia.Tests
 
         public TestPhone Start()
         {
+            // Pages of earlier tests that nothing holds any more stop hearing messages.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             App = Phone.Start(DataFolder);
             return this;
         }
@@ -99,13 +102,34 @@ namespace Jalvalia.Tests
                 ((IMenuItemController)item).Activate();
                 return;
             }
-            var button = page.Descendants().OfType<Button>().FirstOrDefault(b => b.Text == text && b.IsEnabled);
+            var headers = page.Descendants().OfType<ListView>().Select(l => l.Header).OfType<Element>();
+            TapWithin(new[] { page }.Concat(headers), text, page.GetType().Name);
+        });
+
+        /// <summary>
+        /// Taps what shows the text in the row of the named list that holds the item.
+        /// </summary>
+        public void TapInRow(string listName, Func<object, bool> which, string text)
+        {
+            var list = ListHolding(listName, which);
+            Phone.MainThread.Invoke(() =>
+            {
+                var item = list.ItemsSource.Cast<object>().First(which);
+                var cell = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[list.ItemsSource.Cast<object>().ToList().IndexOf(item)];
+                TapWithin(new Element[] { cell.View }, text, listName);
+            });
+        }
+
+        static void TapWithin(System.Collections.Generic.IEnumerable<Element> roots, string text, string where)
+        {
+            var elements = roots.SelectMany(r => new[] { r }.Concat(r.Descendants())).ToList();
+            var button = elements.OfType<Button>().FirstOrDefault(b => b.Text == text && b.IsEnabled);
             if (button != null)
             {
                 ((IButtonController)button).SendClicked();
                 return;
             }
-            foreach (var shown in page.Descendants().OfType<View>())
+            foreach (var shown in elements.OfType<View>())
             {
                 var label = shown as Label;
                 var span = label?.FormattedText?.Spans.FirstOrDefault(sp => sp.Text == text);
@@ -124,8 +148,8 @@ namespace Jalvalia.Tests
                     return;
                 }
             }
-            throw new InvalidOperationException($"nothing to tap shows \"{text}\" on {page.GetType().Name}");
-        });
+            throw new InvalidOperationException($"nothing to tap shows \"{text}\" on {where}");
+        }
 
         /// <summary>
         /// Types into the named entry as a user does: focus it, type, leave it.
@@ -141,11 +165,22 @@ namespace Jalvalia.Tests
         /// <summary>
         /// Picks the item in the named list, as a tap on its row does.
         /// </summary>
-        public void Pick(string listName, Func<object, bool> which) => Phone.MainThread.Invoke(() =>
+        public void Pick(string listName, Func<object, bool> which)
         {
-            var list = Phone.CurrentPage.FindByName<ListView>(listName);
-            list.SelectedItem = list.ItemsSource.Cast<object>().First(which);
-        });
+            var list = ListHolding(listName, which);
+            Phone.MainThread.Invoke(() => list.SelectedItem = list.ItemsSource.Cast<object>().First(which));
+        }
+
+        /// <summary>
+        /// Waits for the named list of the current page to hold such an item.
+        /// </summary>
+        ListView ListHolding(string listName, Func<object, bool> which)
+        {
+            ListView list = null;
+            Assert.True(Phone.WaitFor(() => (list = Phone.CurrentPage.FindByName<ListView>(listName))?.ItemsSource?.Cast<object>().Any(which) == true),
+                $"nothing such in {listName}\n{Output}");
+            return list;
+        }
 
         /// <summary>
         /// Starts the app once more on the same data folder, as after the app was ended.
