@@ -72,6 +72,7 @@ namespace Jalvalia.ViewModels
         public ICommand OpenECommercePortalCommand => new Command(async () => await OpenECommercePortal());
         public ICommand OnBrowserNavigatingCommand => new Command(() => OnNavigating());
         public ICommand OnBrowserNavigatedCommand => new Command(() => OnNavigated());
+        public ICommand OpenNotificationsCommand => new Command(async () => await OpenNotificationsAsync());
         #endregion
 
         #region Event Methods

@@ -43,6 +43,7 @@ namespace Jalvalia.ViewModels
         }
         
         public ICommand FetchUserWishlistCommand => new Command(async () => await OnFetchUserWishlist());
+        public ICommand OpenNotificationsCommand => new Command(async () => await OpenNotificationsAsync());
 
         async Task OnFetchUserWishlist()
         {

@@ -1,6 +1,6 @@
 // Stand-in for the Xamarin.Forms platform's services (what Forms.Init sets up on a phone): the
-// main thread, timers, named sizes, opening a URI, the saved application properties and the
-// system resources. The platform is Android, as the app's platform code is.
+// main thread, timers, named sizes, opening a URI, the app's storage, the saved application
+// properties and the system resources. The platform is Android, as the app's platform code is.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,7 +63,7 @@ namespace Jalvalia.Host
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Client.GetStreamAsync(uri);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage();
 
         public void OpenUriAction(Uri uri) => Prompt.Show("[open] " + uri);
 
@@ -93,6 +93,27 @@ namespace Jalvalia.Host
 
             protected override void DisableTimer() => timer?.Dispose();
         }
+    }
+
+    /// <summary>
+    /// The app's own storage (the image cache uses it): the folder "store" in the data folder.
+    /// </summary>
+    class FolderStorage : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(Phone.DataFolder, "store", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.None);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     /// <summary>

@@ -338,7 +338,7 @@ public static class Backend
     static object ProductReply(State s, Asset a) => new
     {
         a.AssetId, ProductCategory = a.Category.Name, ProductSubCategory = a.SubCategory.Name, ProductSubcategoryId = a.SubCategory.MapId,
-        ProductItem = a.Product.Name, a.SerialNumber, a.InvoiceNumber, a.InvoiceDate, Description = a.Product.Description,
+        ProductItem = a.ProductItem, a.SerialNumber, a.InvoiceNumber, a.InvoiceDate, Description = a.Product?.Description ?? "",
         WarrantyDate = a.InvoiceDate.AddYears(1), Scheme = "Standard warranty (1 year)", ProductLocation = a.Location, Status = "Registered"
     };
 
@@ -374,10 +374,10 @@ public static class Backend
             var serial = Text(body, "ProductSerialNumber")?.Trim();
             var category = s.Category(Text(body, "ProductCategory"));
             var sub = s.SubCategoryByMapId(Text(body, "ProductSubCategory"));
-            // A product picked by hand sends its code; a known serial brings its own product.
-            var product = Text(body, "ProductCode") is string code
-                ? s.Seed.ProductMasters.FirstOrDefault(p => State.Same(p.SubId, code) && p.SubCategorySubId == sub?.SubId)
-                : s.ProductOfSerial(serial);
+            // A product code picks the product; else a known serial brings its own; else only the
+            // category and sub-category picked by hand are known.
+            var code = Text(body, "ProductCode");
+            var product = code != null ? s.Seed.ProductMasters.FirstOrDefault(p => State.Same(p.SubId, code)) : s.ProductOfSerial(serial);
             var locationIndex = ((int?)body.GetValue("ProductLocation", StringComparison.OrdinalIgnoreCase) ?? 0) - State.FirstLocationCode;
             DateTime.TryParse(Text(body, "InvoiceDate"), CultureInfo.InvariantCulture, DateTimeStyles.None, out var invoiceDate);
 
@@ -385,7 +385,8 @@ public static class Backend
             if (customer == null) error = "Unknown customer.";
             else if (string.IsNullOrEmpty(serial)) error = "The serial number is required.";
             else if (s.Assets.Any(a => State.Same(a.SerialNumber, serial))) error = "This serial number is already registered.";
-            else if (category == null || sub == null || sub.Id != category.Id || product == null || s.SubCategoryOf(product) != sub)
+            else if (category == null || sub == null || sub.Id != category.Id || code != null && product == null
+                || product != null && s.SubCategoryOf(product) != sub)
                 error = "The product does not match its category and sub-category.";
             else if (string.IsNullOrWhiteSpace(Text(body, "InvoiceNumber")) || invoiceDate == default) error = "The invoice number and date are required.";
             else if (locationIndex < 0 || locationIndex >= State.Locations.Length) error = "Unknown product location.";
@@ -422,7 +423,7 @@ public static class Backend
             {
                 WorkOrderId = s.NewWorkOrderId(), CustomerId = customer.ContGuid, Status = "Open", RaisedOn = DateTime.Now, RequestType = type.CallSubTypeName,
                 ComplaintDescription = Text(body, "NatureOfComplaint"), ProductCategory = asset.Category.Name, ProductSubCategory = asset.SubCategory.Name,
-                ProductItem = asset.Product.Name, Asset = asset, Address = s.FullAddress(address)
+                ProductItem = asset.ProductItem, Asset = asset, Address = s.FullAddress(address)
             };
             s.WorkOrders.Add(order);
             return new { Status = true, WorkOrderID = order.WorkOrderId };
@@ -456,7 +457,7 @@ public static class Backend
             {
                 w.WorkOrderId, w.Status, w.RaisedOn, w.ClosedOn, w.RequestType, w.ComplaintDescription, w.ProductCategory, w.ProductSubCategory,
                 w.ProductItem, SerialNumber = w.Asset?.SerialNumber, InvoiceNumber = w.Asset?.InvoiceNumber, InvoiceDate = w.Asset?.InvoiceDate,
-                Description = w.Asset?.Product.Description, WarrantyDate = w.Asset?.InvoiceDate.AddYears(1),
+                Description = w.Asset?.Product?.Description, WarrantyDate = w.Asset?.InvoiceDate.AddYears(1),
                 Scheme = w.Asset == null ? null : "Standard warranty (1 year)", Location = w.Asset?.Location, w.Address
             }).ToList());
 

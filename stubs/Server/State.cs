@@ -49,7 +49,9 @@ public class Asset
     public string SerialNumber { get; set; }
     public Named Category { get; set; }
     public SubCategory SubCategory { get; set; }
+    /// <summary>Null when the product was registered by its sub-category alone.</summary>
     public Product Product { get; set; }
+    public string ProductItem => Product?.Name ?? SubCategory.Name;
     public string InvoiceNumber { get; set; }
     public DateTime InvoiceDate { get; set; }
     public string Location { get; set; }

@@ -52,6 +52,33 @@ namespace Jalvalia.Tests
             return (string)pin["PinCodeGuId"];
         }
 
+        /// <summary>
+        /// Registers the product with this known serial number, as the registration form does.
+        /// </summary>
+        public void RegisterProduct(string serial)
+        {
+            var known = Post("/ConsumerAppValidateSerialNumber", new { ProductSerialNumber = serial });
+            Post("/ConsumerAppProductRegistration", new
+            {
+                CustomerGUID = Id, ProductSerialNumber = serial, ProductCategory = known["ProductCategoryId"],
+                ProductSubCategory = known["ProductSubCategoryId"], ProductLocation = 910590008, InvoiceNumber = "INV" + serial,
+                InvoiceDate = "2026-11-02T00:00:00", PinCode = "411001", DealerPinCode = 411001
+            });
+        }
+
+        /// <summary>
+        /// A photo of this size, saved as a JPEG file, for the invoice and attachment pickers.
+        /// </summary>
+        public static string Photo(int width, int height)
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"invoice-{Guid.NewGuid():N}.jpg");
+            using (var bitmap = new SkiaSharp.SKBitmap(width, height))
+            using (var image = SkiaSharp.SKImage.FromBitmap(bitmap))
+            using (var data = image.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 80))
+                File.WriteAllBytes(path, data.ToArray());
+            return path;
+        }
+
         public static JToken Post(string path, object body)
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");

@@ -91,7 +91,8 @@ namespace Jalvalia.Tests
 
         /// <summary>
         /// Taps what shows the text on the current page: a toolbar item or button, else the label,
-        /// span or entry whose own tap recognizer, or the nearest one around it, takes the tap.
+        /// span, entry or image (by its file) whose own tap recognizer, or the nearest one around
+        /// it, takes the tap.
         /// </summary>
         public void Tap(string text) => Phone.MainThread.Invoke(() =>
         {
@@ -112,12 +113,33 @@ namespace Jalvalia.Tests
         public void TapInRow(string listName, Func<object, bool> which, string text)
         {
             var list = ListHolding(listName, which);
-            Phone.MainThread.Invoke(() =>
-            {
-                var item = list.ItemsSource.Cast<object>().First(which);
-                var cell = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[list.ItemsSource.Cast<object>().ToList().IndexOf(item)];
-                TapWithin(new Element[] { cell.View }, text, listName);
-            });
+            Phone.MainThread.Invoke(() => TapWithin(new Element[] { ((ViewCell)RowOf(list, Items(list).First(which))).View }, text, listName));
+        }
+
+        /// <summary>
+        /// Taps what shows the text in the header of the named list's group that such an item
+        /// heads.
+        /// </summary>
+        public void TapInGroupHeader(string listName, Func<object, bool> whichGroup, string text) => Phone.MainThread.Invoke(() =>
+        {
+            var list = Phone.CurrentPage.FindByName<ListView>(listName);
+            var index = list.ItemsSource.Cast<object>().ToList().FindIndex(g => whichGroup(g));
+            var header = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(index).HeaderContent;
+            TapWithin(new Element[] { header.View }, text, listName);
+        });
+
+        /// <summary>
+        /// The items of a list, group by group when it is grouped.
+        /// </summary>
+        static System.Collections.Generic.IEnumerable<object> Items(ListView list) => list.IsGroupingEnabled
+            ? list.ItemsSource.Cast<System.Collections.IEnumerable>().SelectMany(g => g.Cast<object>())
+            : list.ItemsSource.Cast<object>();
+
+        static Cell RowOf(ListView list, object item)
+        {
+            var rows = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            var (group, index) = rows.GetGroupAndIndexOfItem(item);
+            return list.IsGroupingEnabled ? rows.GetGroup(group)[index] : rows[index];
         }
 
         static void TapWithin(System.Collections.Generic.IEnumerable<Element> roots, string text, string where)
@@ -133,7 +155,8 @@ namespace Jalvalia.Tests
             {
                 var label = shown as Label;
                 var span = label?.FormattedText?.Spans.FirstOrDefault(sp => sp.Text == text);
-                if (label?.Text != text && span == null && (shown as Entry)?.Text != text)
+                if (label?.Text != text && span == null && (shown as Entry)?.Text != text
+                    && ((shown as Image)?.Source as FileImageSource)?.File != text)
                     continue;
                 var tap = span?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
                 Element view = shown;
@@ -152,11 +175,13 @@ namespace Jalvalia.Tests
         }
 
         /// <summary>
-        /// Types into the named entry as a user does: focus it, type, leave it.
+        /// Types into the entry with this name or placeholder as a user does: focus it, type,
+        /// leave it.
         /// </summary>
         public void Type(string entryName, string text) => Phone.MainThread.Invoke(() =>
         {
-            var entry = Phone.CurrentPage.FindByName<InputView>(entryName);
+            var entry = Phone.CurrentPage.FindByName<InputView>(entryName)
+                ?? Phone.CurrentPage.Descendants().OfType<InputView>().First(e => e.Placeholder == entryName);
             entry.Focus();
             entry.Text = text;
             entry.Unfocus();
@@ -168,8 +193,31 @@ namespace Jalvalia.Tests
         public void Pick(string listName, Func<object, bool> which)
         {
             var list = ListHolding(listName, which);
-            Phone.MainThread.Invoke(() => list.SelectedItem = list.ItemsSource.Cast<object>().First(which));
+            Phone.MainThread.Invoke(() => list.SelectedItem = Items(list).First(which));
         }
+
+        /// <summary>
+        /// Chooses the text in the picker with this title.
+        /// </summary>
+        public void Choose(string pickerTitle, string text) => Phone.MainThread.Invoke(() =>
+        {
+            var picker = Phone.CurrentPage.Descendants().OfType<Picker>().First(p => p.Title == pickerTitle);
+            picker.SelectedIndex = picker.Items.IndexOf(text);
+        });
+
+        /// <summary>
+        /// Scrolls the named list until the row of the item appears.
+        /// </summary>
+        public void ScrollTo(string listName, Func<object, bool> which)
+        {
+            var list = ListHolding(listName, which);
+            Phone.MainThread.Invoke(() => list.SendCellAppearing(RowOf(list, Items(list).First(which))));
+        }
+
+        /// <summary>
+        /// Pulls the named list down to refresh it.
+        /// </summary>
+        public void PullToRefresh(string listName) => Phone.MainThread.Invoke(() => Phone.CurrentPage.FindByName<ListView>(listName).SendRefreshing());
 
         /// <summary>
         /// Waits for the named list of the current page to hold such an item.
@@ -177,7 +225,7 @@ namespace Jalvalia.Tests
         ListView ListHolding(string listName, Func<object, bool> which)
         {
             ListView list = null;
-            Assert.True(Phone.WaitFor(() => (list = Phone.CurrentPage.FindByName<ListView>(listName))?.ItemsSource?.Cast<object>().Any(which) == true),
+            Assert.True(Phone.WaitFor(() => (list = Phone.CurrentPage.FindByName<ListView>(listName))?.ItemsSource != null && Items(list).Any(which)),
                 $"nothing such in {listName}\n{Output}");
             return list;
         }

@@ -26,10 +26,10 @@ namespace Jalvalia.Services.Service
 		const string secret = "YOUR_CLIENT_SECRET";
 
 		/// <summary>
-		/// This client is shared by every method. A header or timeout change made in one call is
-		/// seen by all calls running at the same time.
+		/// This client is shared by every method. A header change made in one call is seen by all
+		/// calls running at the same time. The timeout is 20 minutes, set before the first request.
 		/// </summary>
-		static readonly HttpClient Client = new HttpClient();
+		static readonly HttpClient Client = new HttpClient { Timeout = new TimeSpan(0, 20, 0) };
 
         static ILogLogger logger = DependencyService.Get<ILogManager>().GetLog(@"C:\JalvaliaConsumerMobileApp\Zenletix\Jalvalia\Jalvalia\Services\Service\CustomerService.cs");
 
@@ -239,9 +239,6 @@ namespace Jalvalia.Services.Service
                 // The headers are set on the shared client just before the post, and cleared again
                 // in finally so other calls do not send them.
                 Client.DefaultRequestHeaders.Accept.Clear();
-				// The timeout is 20 minutes. HttpClient throws if Timeout is changed after its
-				// first request, and the catch then logs that.
-				Client.Timeout = new TimeSpan(0, 20, 0);
 				Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 				// Add appends values, so this relies on the finally having cleared the headers
 				// from any earlier call.
