@@ -4,16 +4,16 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Jalvalia.Helpers;
-using Jalvalia.ViewModels.Base;
 using Plugin.LatestVersion;
 using Xamarin.Forms;
 
 namespace Jalvalia.ViewModels
 {
     /// <summary>
-    /// The signed-out start page: banners, sign-in and sign-up, and the ways to reach customer care.
+    /// The signed-out start page: banners, sign-in and sign-up, the ways to reach customer care
+    /// and the social links.
     /// </summary>
-    public class HomeViewModel : ViewModelBase
+    public class HomeViewModel : CustomerCareViewModel
     {
         public HomeViewModel()
         {
@@ -31,9 +31,6 @@ namespace Jalvalia.ViewModels
             set { SetProperty(ref carouselPosition, value); }
         }
 
-        public string CustomerCare1 => "1800 000 1111";
-        public string CustomerCare2 => "1800 000 2222";
-        public string Email => "care@jalvalia.example";
         public string FacebookUrl => "https://www.facebook.com/jalvalia";
         public string TwitterUrl => "https://twitter.com/jalvalia";
         public string InstagramUrl => "https://www.instagram.com/jalvalia";
@@ -43,9 +40,6 @@ namespace Jalvalia.ViewModels
 
         public ICommand LoginCommand => new Command(async () => await NavigationService.NavigateToAsync<LoginViewModel>());
         public ICommand SignUpCommand => new Command(async () => await NavigationService.NavigateToAsync<SignUpViewModel>());
-        public ICommand CallCustomerCare1Command => new Command(() => Device.OpenUri(new Uri("tel:" + CustomerCare1.Replace(" ", ""))));
-        public ICommand CallCustomerCare2Command => new Command(() => Device.OpenUri(new Uri("tel:" + CustomerCare2.Replace(" ", ""))));
-        public ICommand SendMailCommand => new Command(() => Device.OpenUri(new Uri("mailto:" + Email)));
         public ICommand FollowOnSocialCommand => new Command<string>(url => Device.OpenUri(new Uri(url)));
         public ICommand CheckForUpdateCommand => new Command(async () => await OnCheckForUpdate());
 

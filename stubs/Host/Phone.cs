@@ -1,8 +1,9 @@
 // Stand-in for the phone running the app: starts the platform stand-in, registers the platform
 // project's services, creates the app, prints each page as it is shown, answers page dialogs from
-// the console and gives focus as a touch screen would. Program and the tests start the app here.
+// the console, gives focus as a touch screen would and stands in for web views' loading. Program
+// and the tests start the app here.
 using System;
-using System.ComponentModel;
+using System.Reflection;
 using System.Threading;
 using Jalvalia.Logger;
 using Jalvalia.Services.IService;
@@ -42,13 +43,20 @@ namespace Jalvalia.Host
             {
                 if (MainThread == null)
                     Init();
-                DataFolder = dataFolder;
                 Closed = new ManualResetEvent(false);
                 MainThread.Invoke(() =>
                 {
-                    // The page of an app started before goes away with it.
+                    // The page of an app started before goes away with it, and the app no longer
+                    // saves its properties.
                     shown?.SendDisappearing();
                     shown = null;
+                    Prompt.Masked = false;
+                    PropertiesStore.Forget();
+                    DataFolder = dataFolder;
+                    // A new app starts with none of an ended app's message subscriptions, as in a
+                    // new process.
+                    typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+                    AnswerDialogs();
                     App = new App();
                     App.DescendantAdded += (s, e) => Hook(e.Element);
                     App.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) ShowCurrentPage(); };
@@ -71,7 +79,10 @@ namespace Jalvalia.Host
             DependencyService.Register<IOpenAppService, OpenAppService>();
             DependencyService.Register<IImageResizerService, ImageResizerService>();
             DependencyService.Register<IAndroidMethodsService, AndroidMethodsService>();
+        }
 
+        static void AnswerDialogs()
+        {
             // A dialog is answered once the page has moved on, as the user answers later on a phone.
             MessagingCenter.Subscribe<Page, AlertArguments>(Gate, Page.AlertSignalName, (page, alert) => MainThread.Post(() =>
             {
@@ -172,7 +183,28 @@ namespace Jalvalia.Host
             }
             if (element is MasterDetailPage master)
                 master.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(MasterDetailPage.Detail)) ShowCurrentPage(); };
+            if (element is WebView web)
+            {
+                web.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(WebView.Source)) Load(web); };
+                Load(web);
+            }
         }
+
+        /// <summary>
+        /// A web view's page: there is no browser here, so loading it prints the address and the
+        /// navigation starts and ends at once, unless the page cancels it.
+        /// </summary>
+        static void Load(WebView web) => MainThread.Post(() =>
+        {
+            if (web.Source == null)
+                return;
+            var url = (web.Source as UrlWebViewSource)?.Url ?? "about:blank";
+            Prompt.Show("[web] " + url);
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, url);
+            ((IWebViewController)web).SendNavigating(navigating);
+            if (!navigating.Cancel)
+                ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url, WebNavigationResult.Success));
+        });
 
         static void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs request)
         {

@@ -123,16 +123,25 @@ namespace Jalvalia.Host
     {
         static string FilePath => Path.Combine(Phone.DataFolder, "properties.json");
 
+        /// <summary>
+        /// The properties of the app running now; an app ended before no longer saves its own.
+        /// </summary>
+        static IDictionary<string, object> current;
+
+        public static void Forget() => current = null;
+
         public Task<IDictionary<string, object>> DeserializePropertiesAsync()
         {
-            IDictionary<string, object> properties = File.Exists(FilePath)
+            current = File.Exists(FilePath)
                 ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath))
                 : new Dictionary<string, object>();
-            return Task.FromResult(properties);
+            return Task.FromResult(current);
         }
 
         public Task SerializePropertiesAsync(IDictionary<string, object> properties)
         {
+            if (properties != current)
+                return Task.CompletedTask;
             Directory.CreateDirectory(Phone.DataFolder);
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(properties, Formatting.Indented));
             return Task.CompletedTask;

@@ -9,6 +9,11 @@ namespace Jalvalia.Stubs
         static readonly object Gate = new object();
 
         /// <summary>
+        /// True while a loading mask covers the screen, which takes no touches then.
+        /// </summary>
+        public static bool Masked { get; set; }
+
+        /// <summary>
         /// Prints the text and returns the next line of input, or null at the end of input.
         /// </summary>
         public static string Ask(string text)

@@ -91,9 +91,17 @@ namespace Acr.UserDialogs
             return all;
         }
 
-        public void ShowLoading(string title = null, MaskType? maskType = null) => Prompt.Show($"[loading] {title}");
+        public void ShowLoading(string title = null, MaskType? maskType = null)
+        {
+            Prompt.Masked = true;
+            Prompt.Show($"[loading] {title}");
+        }
 
-        public void HideLoading() => Prompt.Show("[loading done]");
+        public void HideLoading()
+        {
+            Prompt.Masked = false;
+            Prompt.Show("[loading done]");
+        }
 
         public IDisposable Toast(ToastConfig config)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -77,6 +78,29 @@ namespace Jalvalia.Tests
             using (var data = image.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 80))
                 File.WriteAllBytes(path, data.ToArray());
             return path;
+        }
+
+        /// <summary>
+        /// Raises a service request for the registered product with this serial and an
+        /// installation request for a split AC, at the customer's first address.
+        /// </summary>
+        public void RaiseRequests(string serial)
+        {
+            var address = (string)Post("/ConsumerAppGetAddressList", new { CONT_ID = Id })[0]["ADDRESS_ID"];
+            var asset = Post("/ConsumerAppExisitingPurchases", new { CustomerGuId = Id }).First(p => (string)p["SerialNumber"] == serial);
+            var serviceTypes = Client.GetStringAsync(Environment.GetEnvironmentVariable("JALVALIA_BASE_URI") + "/ConsumerAppCallSubTypeService").Result;
+            Post("/ConsumerAppCreateServiceTicketNew", new
+            {
+                ContGuid = Id, Asset = asset["AssetId"], ProductSubCategory = asset["ProductSubcategoryId"],
+                RequestType = JArray.Parse(serviceTypes)[0]["CallSubTypeId"], NatureOfComplaint = "Not cooling", AddressID = address
+            });
+            var known = Post("/ConsumerAppValidateSerialNumber", new { ProductSerialNumber = "JS15A00003" });
+            var installationTypes = Client.GetStringAsync(Environment.GetEnvironmentVariable("JALVALIA_BASE_URI") + "/ConsumerAppCallSubTypeMaster").Result;
+            Post("/consumerAppCreateWorkOrderForDemo", new
+            {
+                CustomerId = Id, IncidentType = JArray.Parse(installationTypes)[0]["CallSubTypeId"], StagingProductCategory = known["ProductCategoryId"],
+                ProductSubCategory = known["ProductSubCategoryId"], ADDRESS_ID = address
+            });
         }
 
         public static JToken Post(string path, object body)

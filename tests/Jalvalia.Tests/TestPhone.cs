@@ -54,9 +54,6 @@ namespace Jalvalia.Tests
 
         public TestPhone Start()
         {
-            // Pages of earlier tests that nothing holds any more stop hearing messages.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             App = Phone.Start(DataFolder);
             return this;
         }
@@ -76,7 +73,7 @@ namespace Jalvalia.Tests
         /// Waits for the phone to print the text (a page, dialog, toast or launch).
         /// </summary>
         public void Printed(string text) =>
-            Assert.True(Phone.WaitFor(() => Output.Contains(text)), $"expected \"{text}\" in\n{Output}");
+            Assert.True(Phone.WaitFor(() => Output.Contains(text)), $"expected \"{text}\", at {Phone.CurrentPage?.GetType().Name}, in\n{Output}");
 
         public TViewModel ViewModel<TViewModel>() => Phone.MainThread.Invoke(() => (TViewModel)Phone.CurrentPage.BindingContext);
 
@@ -90,11 +87,21 @@ namespace Jalvalia.Tests
         }
 
         /// <summary>
+        /// Waits until no loading mask covers the screen, then does what the finger does, on the
+        /// main thread.
+        /// </summary>
+        static void Touch(Action action)
+        {
+            Assert.True(Phone.WaitFor(() => !Jalvalia.Stubs.Prompt.Masked), "the loading mask stays up");
+            Phone.MainThread.Invoke(action);
+        }
+
+        /// <summary>
         /// Taps what shows the text on the current page: a toolbar item or button, else the label,
         /// span, entry or image (by its file) whose own tap recognizer, or the nearest one around
         /// it, takes the tap.
         /// </summary>
-        public void Tap(string text) => Phone.MainThread.Invoke(() =>
+        public void Tap(string text) => Touch(() =>
         {
             var page = Phone.CurrentPage;
             var item = page.ToolbarItems.FirstOrDefault(t => t.Text == text);
@@ -113,20 +120,35 @@ namespace Jalvalia.Tests
         public void TapInRow(string listName, Func<object, bool> which, string text)
         {
             var list = ListHolding(listName, which);
-            Phone.MainThread.Invoke(() => TapWithin(new Element[] { ((ViewCell)RowOf(list, Items(list).First(which))).View }, text, listName));
+            Touch(() => TapWithin(new Element[] { ((ViewCell)RowOf(list, Items(list).First(which))).View }, text, listName));
         }
 
         /// <summary>
         /// Taps what shows the text in the header of the named list's group that such an item
         /// heads.
         /// </summary>
-        public void TapInGroupHeader(string listName, Func<object, bool> whichGroup, string text) => Phone.MainThread.Invoke(() =>
+        public void TapInGroupHeader(string listName, Func<object, bool> whichGroup, string text)
         {
-            var list = Phone.CurrentPage.FindByName<ListView>(listName);
-            var index = list.ItemsSource.Cast<object>().ToList().FindIndex(g => whichGroup(g));
-            var header = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(index).HeaderContent;
-            TapWithin(new Element[] { header.View }, text, listName);
-        });
+            ListView list = null;
+            Assert.True(Phone.WaitFor(() => (list = Phone.CurrentPage.FindByName<ListView>(listName))?.ItemsSource?.Cast<object>().Any(whichGroup) == true),
+                $"no such group in {listName}\n{Output}");
+            Touch(() =>
+            {
+                var index = list.ItemsSource.Cast<object>().ToList().FindIndex(g => whichGroup(g));
+                var header = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(index).HeaderContent;
+                TapWithin(new Element[] { header.View }, text, listName);
+            });
+        }
+
+        /// <summary>
+        /// The texts the row of the named list that holds such an item shows.
+        /// </summary>
+        public string[] RowTexts(string listName, Func<object, bool> which)
+        {
+            var list = ListHolding(listName, which);
+            return Phone.MainThread.Invoke(() => ((ViewCell)RowOf(list, Items(list).First(which))).View
+                .Descendants().OfType<Label>().Select(l => l.Text).Where(t => t != null).ToArray());
+        }
 
         /// <summary>
         /// The items of a list, group by group when it is grouped.
@@ -178,7 +200,7 @@ namespace Jalvalia.Tests
         /// Types into the entry with this name or placeholder as a user does: focus it, type,
         /// leave it.
         /// </summary>
-        public void Type(string entryName, string text) => Phone.MainThread.Invoke(() =>
+        public void Type(string entryName, string text) => Touch(() =>
         {
             var entry = Phone.CurrentPage.FindByName<InputView>(entryName)
                 ?? Phone.CurrentPage.Descendants().OfType<InputView>().First(e => e.Placeholder == entryName);
@@ -193,13 +215,13 @@ namespace Jalvalia.Tests
         public void Pick(string listName, Func<object, bool> which)
         {
             var list = ListHolding(listName, which);
-            Phone.MainThread.Invoke(() => list.SelectedItem = Items(list).First(which));
+            Touch(() => list.SelectedItem = Items(list).First(which));
         }
 
         /// <summary>
         /// Chooses the text in the picker with this title.
         /// </summary>
-        public void Choose(string pickerTitle, string text) => Phone.MainThread.Invoke(() =>
+        public void Choose(string pickerTitle, string text) => Touch(() =>
         {
             var picker = Phone.CurrentPage.Descendants().OfType<Picker>().First(p => p.Title == pickerTitle);
             picker.SelectedIndex = picker.Items.IndexOf(text);
@@ -211,13 +233,13 @@ namespace Jalvalia.Tests
         public void ScrollTo(string listName, Func<object, bool> which)
         {
             var list = ListHolding(listName, which);
-            Phone.MainThread.Invoke(() => list.SendCellAppearing(RowOf(list, Items(list).First(which))));
+            Touch(() => list.SendCellAppearing(RowOf(list, Items(list).First(which))));
         }
 
         /// <summary>
         /// Pulls the named list down to refresh it.
         /// </summary>
-        public void PullToRefresh(string listName) => Phone.MainThread.Invoke(() => Phone.CurrentPage.FindByName<ListView>(listName).SendRefreshing());
+        public void PullToRefresh(string listName) => Touch(() => Phone.CurrentPage.FindByName<ListView>(listName).SendRefreshing());
 
         /// <summary>
         /// Waits for the named list of the current page to hold such an item.
@@ -238,7 +260,7 @@ namespace Jalvalia.Tests
         /// <summary>
         /// The back arrow of the navigation bar: the page on top is popped.
         /// </summary>
-        public void NavigateBack() => Phone.MainThread.Invoke(() => Phone.CurrentPage.Navigation.PopAsync());
+        public void NavigateBack() => Touch(() => Phone.CurrentPage.Navigation.PopAsync());
 
         /// <summary>
         /// Picks the side menu's entry with this title (or, when its title has changed, the entry
@@ -247,7 +269,7 @@ namespace Jalvalia.Tests
         public void Menu(string title, Type page = null)
         {
             ListView list = null;
-            Phone.MainThread.Invoke(() =>
+            Touch(() =>
             {
                 list = ((Jalvalia.Views.MainView)Phone.App.MainPage).FindByName<Jalvalia.Views.MainMasterView>("MasterView").ListView;
                 list.SelectedItem = list.ItemsSource.Cast<Jalvalia.Models.MainPageMenuItem>().First(i => i.Title == title || i.TargetType == page);
@@ -258,7 +280,7 @@ namespace Jalvalia.Tests
         /// <summary>
         /// The hardware back button.
         /// </summary>
-        public void Back() => Phone.MainThread.Invoke(() => Phone.App.MainPage.SendBackButtonPressed());
+        public void Back() => Touch(() => Phone.App.MainPage.SendBackButtonPressed());
 
         public void Dispose()
         {
