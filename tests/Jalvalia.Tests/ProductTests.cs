@@ -15,14 +15,6 @@ namespace Jalvalia.Tests
     /// </summary>
     public class ProductTests
     {
-        static TestPhone SignedInWithAddress(Customer customer, params string[] answers)
-        {
-            var pinCodeId = customer.AddAddress("12 Park Road", "411001");
-            var phone = new TestPhone(answers);
-            customer.StoreSignIn(phone.DataFolder, pinCodeId);
-            phone.Start().Shows<WelcomeView>();
-            return phone;
-        }
 
         /// <summary>
         /// The part of the form after the product: location, invoice number and date, dealer pin
@@ -43,7 +35,7 @@ namespace Jalvalia.Tests
         {
             var customer = Customer.Registered();
             var invoice = Customer.Photo(1600, 1200);
-            using (var phone = SignedInWithAddress(customer, "2026-11-02", "Choose from files", invoice, "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(customer, "2026-11-02", "Choose from files", invoice, "ok"))
             {
                 phone.Tap("New Product Registration");
                 phone.Shows<ProductRegistrationView>();
@@ -74,7 +66,7 @@ namespace Jalvalia.Tests
         {
             var customer = Customer.Registered();
             var photo = Customer.Photo(640, 480);
-            using (var phone = SignedInWithAddress(customer, "https://jalvalia.example/p/NEW7788", "ok", "2026-11-02", "ok", "Take a Photo", photo, "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(customer, "https://jalvalia.example/p/NEW7788", "ok", "2026-11-02", "ok", "Take a Photo", photo, "ok"))
             {
                 phone.Tap("New Product Registration");
                 phone.Shows<ProductRegistrationView>();
@@ -116,7 +108,7 @@ namespace Jalvalia.Tests
         {
             var owner = Customer.Registered();
             owner.RegisterProduct("JD34A00001");
-            using (var phone = SignedInWithAddress(Customer.Registered(), "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered(), "ok"))
             {
                 phone.Tap("New Product Registration");
                 phone.Shows<ProductRegistrationView>();
@@ -135,7 +127,7 @@ namespace Jalvalia.Tests
             customer.RegisterProduct("JS10A00001");
             customer.RegisterProduct("JW15A00001");
             customer.RegisterProduct("JL43A00001");
-            using (var phone = SignedInWithAddress(customer))
+            using (var phone = TestPhone.SignedInWithAddress(customer))
             {
                 phone.Tap("My Registered Products");
                 phone.Shows<MyProductsView>();
@@ -174,7 +166,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void ACustomerWithNoProductsIsToldSo()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered()))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered()))
             {
                 phone.Menu("My Products");
                 phone.Shows<MyProductsView>();
@@ -187,7 +179,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void BuyingOnlineOpensTheShopSignedInWithTheCustomersToken()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered()))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered()))
             {
                 // The token call follows other calls on the same client.
                 phone.Tap("My Wishlist");
@@ -205,7 +197,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void TheWishlistListsTheCustomersItemsAndOpensNotifications()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered()))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered()))
             {
                 phone.Tap("My Wishlist");
                 phone.Shows<WishlistView>();
@@ -220,7 +212,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void ProductVideosListAPlaylistPageByPageAndPlayTheVideoPicked()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered()))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered()))
             {
                 phone.Tap("Product Videos");
                 phone.Shows<YouTubePlaylistsView>();

@@ -15,13 +15,6 @@ namespace Jalvalia.Tests
     /// </summary>
     public class ProfileTests
     {
-        static TestPhone SignedIn(Customer customer, params string[] answers)
-        {
-            var phone = new TestPhone(answers);
-            customer.StoreSignIn(phone.DataFolder);
-            phone.Start().Shows<WelcomeView>();
-            return phone;
-        }
 
         static CustomerProfileViewModel OpenProfile(TestPhone phone)
         {
@@ -64,7 +57,7 @@ namespace Jalvalia.Tests
         public void TheProfileShowsTheCustomerAndTheirAddresses()
         {
             var customer = Customer.Registered();
-            using (var phone = SignedIn(customer))
+            using (var phone = TestPhone.SignedIn(customer))
             {
                 var vm = OpenProfile(phone);
                 Assert.True(Phone.WaitFor(() => vm.FirstName == customer.FirstName));
@@ -82,7 +75,7 @@ namespace Jalvalia.Tests
         public void AnEditedProfileIsSavedAndShownAndADismissedSalutationSheetShowsMr()
         {
             var customer = Customer.Registered();
-            using (var phone = SignedIn(customer, "", "Dr.", "1990-03-05", "ok"))
+            using (var phone = TestPhone.SignedIn(customer, "", "Dr.", "1990-03-05", "ok"))
             {
                 OpenProfile(phone);
                 phone.Tap("\uF044");
@@ -117,7 +110,7 @@ namespace Jalvalia.Tests
         public void AnAddressIsAddedByPickingAndAnotherByTypingItsPinCode()
         {
             var customer = Customer.Registered();
-            using (var phone = SignedIn(customer, "ok", "ok"))
+            using (var phone = TestPhone.SignedIn(customer, "ok", "ok"))
             {
                 var profile = OpenProfile(phone);
                 AddAddressByPicking(phone, "12 Park Road", "Maharashtra", "Pune", "Pune", "411038");
@@ -146,7 +139,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void AnUnknownPinCodeIsRefusedAndAFormWithoutAStreetIsNotSent()
         {
-            using (var phone = SignedIn(Customer.Registered(), "ok"))
+            using (var phone = TestPhone.SignedIn(Customer.Registered(), "ok"))
             {
                 OpenProfile(phone);
                 phone.Tap("\uF067");
@@ -169,7 +162,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void AnAddressIsEditedFromTheList()
         {
-            using (var phone = SignedIn(Customer.Registered(), "ok", "ok"))
+            using (var phone = TestPhone.SignedIn(Customer.Registered(), "ok", "ok"))
             {
                 var profile = OpenProfile(phone);
                 AddAddressByPicking(phone, "12 Park Road", "Maharashtra", "Pune", "Pune", "411001");
@@ -191,7 +184,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void DeletingTheLastAddressEmptiesTheListAndClearsThePinCode()
         {
-            using (var phone = SignedIn(Customer.Registered(), "ok", "Yes"))
+            using (var phone = TestPhone.SignedIn(Customer.Registered(), "ok", "Yes"))
             {
                 var profile = OpenProfile(phone);
                 AddAddressByPicking(phone, "12 Park Road", "Maharashtra", "Pune", "Pune", "411001");
@@ -208,7 +201,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void TheSelectorsListFromTheServerFilterBySearchAndNarrowToWhatIsChosen()
         {
-            using (var phone = SignedIn(Customer.Registered()))
+            using (var phone = TestPhone.SignedIn(Customer.Registered()))
             {
                 OpenProfile(phone);
                 phone.Tap("\uF067");

@@ -19,14 +19,6 @@ namespace Jalvalia.Tests
     /// </summary>
     public class ServiceTests
     {
-        static TestPhone SignedInWithAddress(Customer customer, params string[] answers)
-        {
-            var pinCodeId = customer.AddAddress("12 Park Road", "411001");
-            var phone = new TestPhone(answers);
-            customer.StoreSignIn(phone.DataFolder, pinCodeId);
-            phone.Start().Shows<WelcomeView>();
-            return phone;
-        }
 
         static void PickAddress(TestPhone phone)
         {
@@ -42,7 +34,7 @@ namespace Jalvalia.Tests
         {
             var customer = Customer.Registered();
             var file = Customer.Photo(300, 200);
-            using (var phone = SignedInWithAddress(customer, "1", "ok", "Choose from files", file, "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(customer, "1", "ok", "Choose from files", file, "ok"))
             {
                 phone.Tap("My Service Requests");
                 phone.Shows<InstallationDemoRequestView>();
@@ -78,7 +70,7 @@ namespace Jalvalia.Tests
             var customer = Customer.Registered();
             customer.RegisterProduct("JT65A00001");
             var photo = Customer.Photo(300, 200);
-            using (var phone = SignedInWithAddress(customer, "2", "Take a Photo", photo, "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(customer, "2", "Take a Photo", photo, "ok"))
             {
                 phone.Tap("My Service Requests");
                 phone.Shows<MyProductsView>();
@@ -168,7 +160,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void NotificationsAreListedWithTheirDatesAndTheUnreadCountResets()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered()))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered()))
             {
                 Phone.MainThread.Invoke(() => Settings.NotificationUnredCount = 2);
                 phone.Tap("Item 1");
@@ -184,7 +176,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void FeedbackIsSentAfterAnEmptyOneIsRefused()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered(), "ok", "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered(), "ok", "ok"))
             {
                 phone.Tap("Feedback");
                 phone.Shows<CustomerFeedbackView>();
@@ -200,7 +192,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void LoyaltyPointsShowTheMembershipAndOpenNotifications()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered()))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered()))
             {
                 phone.Menu("Loyalty Points");
                 phone.Shows<LoyaltyPointsView>();
@@ -214,7 +206,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void StoresAreFoundByPinCodeCityOrStateAfterASearchWithNothingChosen()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered(), "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered(), "ok"))
             {
                 phone.Tap("Store Locator");
                 phone.Shows<GeoLocatorView>();
@@ -250,7 +242,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void FaqsLoadTheirPageAndHelpCallsAndWritesToCustomerCare()
         {
-            using (var phone = SignedInWithAddress(Customer.Registered()))
+            using (var phone = TestPhone.SignedInWithAddress(Customer.Registered()))
             {
                 phone.Menu("FAQs");
                 var faqs = phone.Shows<FAQsView>();

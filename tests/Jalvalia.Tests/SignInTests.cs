@@ -13,6 +13,13 @@ namespace Jalvalia.Tests
     /// </summary>
     public class SignInTests
     {
+        static void OpenLogin(TestPhone phone)
+        {
+            phone.Shows<HomeView>();
+            phone.Tap("Login");
+            phone.Shows<LoginView>();
+        }
+
         [Fact]
         public void HomeShowsTheBannersAndOpensCallsMailLinksAndTheSignInPages()
         {
@@ -95,9 +102,7 @@ namespace Jalvalia.Tests
             var customer = Customer.Registered();
             using (var phone = new TestPhone("ok").Start())
             {
-                phone.Shows<HomeView>();
-                phone.Tap("Login");
-                phone.Shows<LoginView>();
+                OpenLogin(phone);
                 phone.Type("UserName", customer.Mobile);
                 phone.Type("Password", "wrong1234");
                 phone.Tap("Login");
@@ -120,9 +125,7 @@ namespace Jalvalia.Tests
             var customer = Customer.Registered();
             using (var phone = new TestPhone("ok").Start())
             {
-                phone.Shows<HomeView>();
-                phone.Tap("Login");
-                phone.Shows<LoginView>();
+                OpenLogin(phone);
                 phone.Type("UserName", customer.Mobile);
                 phone.Tap("Login with OTP");
                 phone.Shows<OTPView>();
@@ -148,9 +151,7 @@ namespace Jalvalia.Tests
             var customer = Customer.Registered();
             using (var phone = new TestPhone("ok").Start())
             {
-                phone.Shows<HomeView>();
-                phone.Tap("Login");
-                phone.Shows<LoginView>();
+                OpenLogin(phone);
                 phone.Type("UserName", customer.Mobile);
                 phone.Tap("Forgot Password?");
                 phone.Shows<ForgotPasswordView>();

@@ -19,6 +19,7 @@ namespace Jalvalia.Tests
     public sealed class TestPhone : IDisposable
     {
         readonly StringWriter output = new StringWriter();
+        readonly TextWriter writer;
         readonly TextWriter originalOut = Console.Out;
         readonly TextReader originalIn = Console.In;
 
@@ -44,7 +45,8 @@ namespace Jalvalia.Tests
         public TestPhone(params string[] answers)
         {
             Answer(answers);
-            Console.SetOut(TextWriter.Synchronized(output));
+            writer = TextWriter.Synchronized(output);
+            Console.SetOut(writer);
         }
 
         /// <summary>
@@ -58,7 +60,32 @@ namespace Jalvalia.Tests
             return this;
         }
 
-        public string Output => output.ToString();
+        /// <summary>
+        /// What the phone and the backend printed so far; the writer's lock keeps out writes.
+        /// </summary>
+        public string Output
+        {
+            get { lock (writer) return output.ToString(); }
+        }
+
+        /// <summary>
+        /// Starts signed in as the customer, as after a sign-in: the app shows Welcome.
+        /// </summary>
+        public static TestPhone SignedIn(Customer customer, params string[] answers) => StartSignedIn(customer, "", answers);
+
+        /// <summary>
+        /// Starts signed in as the customer with an address at 12 Park Road, Pune 411001.
+        /// </summary>
+        public static TestPhone SignedInWithAddress(Customer customer, params string[] answers) =>
+            StartSignedIn(customer, customer.AddAddress("12 Park Road", "411001"), answers);
+
+        static TestPhone StartSignedIn(Customer customer, string pinCodeId, string[] answers)
+        {
+            var phone = new TestPhone(answers);
+            customer.StoreSignIn(phone.DataFolder, pinCodeId);
+            phone.Start().Shows<Jalvalia.Views.WelcomeView>();
+            return phone;
+        }
 
         /// <summary>
         /// Waits for the page the user sees to be a T, and returns it.

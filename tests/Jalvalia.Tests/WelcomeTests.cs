@@ -10,18 +10,11 @@ namespace Jalvalia.Tests
     /// </summary>
     public class WelcomeTests
     {
-        static TestPhone SignedIn(Customer customer, params string[] answers)
-        {
-            var phone = new TestPhone(answers);
-            customer.StoreSignIn(phone.DataFolder);
-            phone.Start().Shows<WelcomeView>();
-            return phone;
-        }
 
         [Fact]
         public void EveryTileOpensItsPageOrLaunchesTheOtherApp()
         {
-            using (var phone = SignedIn(Customer.Registered(), "3", "ok"))
+            using (var phone = TestPhone.SignedIn(Customer.Registered(), "3", "ok"))
             {
                 void Opens<T>(string tile) where T : Xamarin.Forms.Page
                 {
@@ -53,7 +46,7 @@ namespace Jalvalia.Tests
         [Fact]
         public void TheMenuOpensItsPagesAndRegisteredProductsStillWorksAfterTheSheetIsDismissed()
         {
-            using (var phone = SignedIn(Customer.Registered(), "", "2"))
+            using (var phone = TestPhone.SignedIn(Customer.Registered(), "", "2"))
             {
                 void Opens<T>(string entry) where T : Xamarin.Forms.Page
                 {
@@ -80,13 +73,13 @@ namespace Jalvalia.Tests
         public void LogoutClearsTheSessionAndAStartAfterSleepBeginsSignedOut()
         {
             var customer = Customer.Registered();
-            using (var phone = SignedIn(customer, "Yes"))
+            using (var phone = TestPhone.SignedIn(customer, "Yes"))
             {
                 phone.Menu("Logout");
                 phone.Shows<HomeView>();
                 Assert.Equal("", Phone.MainThread.Invoke(() => Settings.CustomerId));
             }
-            using (var phone = SignedIn(customer))
+            using (var phone = TestPhone.SignedIn(customer))
             {
                 Phone.MainThread.Invoke(Phone.Sleep);
                 phone.Restart().Shows<HomeView>();
