@@ -523,7 +523,6 @@ public static class Backend
                 if (string.IsNullOrEmpty(request.Headers["client_id"]) || string.IsNullOrEmpty(request.Headers["secret"]) || customer == null)
                     return Json(new { CustomerGuid = Text(body, "CustomerGuid"), Token = "", Status = "0", Message = "Customer not found or client not authorised." });
                 var token = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
-                s.Tokens[token] = customer.ContGuid;
                 return Json(new { CustomerGuid = customer.ContGuid, Token = token, Status = "1", Message = "OK" });
             }
         });

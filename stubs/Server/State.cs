@@ -96,7 +96,6 @@ public class State
     public List<Asset> Assets { get; } = new List<Asset>();
     public List<WorkOrder> WorkOrders { get; } = new List<WorkOrder>();
     public List<(string CustomerId, int Type, string Message)> Feedback { get; } = new List<(string, int, string)>();
-    public Dictionary<string, string> Tokens { get; } = new Dictionary<string, string>();
     int lastWorkOrder = 1000;
 
     public static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
