@@ -59,7 +59,7 @@ namespace Jalvalia.Host
                     AnswerDialogs();
                     App = new App();
                     App.DescendantAdded += (s, e) => Hook(e.Element);
-                    App.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) ShowCurrentPage(); };
+                    App.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) { HookTree(App.MainPage); ShowCurrentPage(); } };
                     HookTree(App.MainPage);
                     ShowCurrentPage();
                     App.SendStart();

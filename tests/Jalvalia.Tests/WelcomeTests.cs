@@ -70,11 +70,18 @@ namespace Jalvalia.Tests
         }
 
         [Fact]
-        public void LogoutClearsTheSessionAndAStartAfterSleepBeginsSignedOut()
+        public void LogoutAfterASignInClearsTheSessionAndAStartAfterSleepBeginsSignedOut()
         {
             var customer = Customer.Registered();
-            using (var phone = TestPhone.SignedIn(customer, "Yes"))
+            using (var phone = new TestPhone("Yes").Start())
             {
+                phone.Shows<HomeView>();
+                phone.Tap("Login");
+                phone.Shows<LoginView>();
+                phone.Type("UserName", customer.Mobile);
+                phone.Type("Password", customer.Password);
+                phone.Tap("Login");
+                phone.Shows<WelcomeView>();
                 phone.Menu("Logout");
                 phone.Shows<HomeView>();
                 Assert.Equal("", Phone.MainThread.Invoke(() => Settings.CustomerId));
