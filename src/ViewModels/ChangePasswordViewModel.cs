@@ -210,7 +210,9 @@ namespace Jalvalia.ViewModels
             }
             catch (Exception ex)
             {
+                DialogService.HideLoading();
                 Logger.Error(ex.Source + "\n\n" + ex.Message + "\n" + ex.StackTrace + "\n=====================================================\n\n");
+                await DialogService.DisplayAlert("", "Need internet connectivity to resend OTP!".ToUpper(), "Ok");
             }
         }
 

@@ -329,10 +329,10 @@ namespace Jalvalia.ViewModels
             {
                 var buttons = SalutationButtons;
                 var selectedSalutation = await DialogService.DisplayActionSheet("Please select any one", "", null, buttons);
-                // Any answer other than the empty cancel label is shown as picked; a cancel falls
-                // back to "Mr." on screen but leaves _salutationValue at its earlier value, since ""
-                // matches none of the branches below.
-                SelectedSalutation = (selectedSalutation != "") ? selectedSalutation : buttons[1];
+                // Any answer other than the empty cancel label is shown as picked; a cancel, empty
+                // or null, falls back to "Mr.", which the branches below then record.
+                selectedSalutation = !string.IsNullOrEmpty(selectedSalutation) ? selectedSalutation : buttons[1];
+                SelectedSalutation = selectedSalutation;
                 if (selectedSalutation == buttons[0])
                 {
                     _salutationValue = Salutation.Miss;

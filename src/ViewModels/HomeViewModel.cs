@@ -53,8 +53,20 @@ namespace Jalvalia.ViewModels
             if (CheckConnection.DoINotHaveInternet()) return;
 
             DialogService.ShowLoading("", Acr.UserDialogs.MaskType.Black);
-            bool isLatest = await CrossLatestVersion.Current.IsUsingLatestVersion();
-            DialogService.HideLoading();
+            bool isLatest;
+            try
+            {
+                isLatest = await CrossLatestVersion.Current.IsUsingLatestVersion();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex.Source + "\n\n" + ex.Message + "\n" + ex.StackTrace + "\n=====================================================\n\n");
+                return;
+            }
+            finally
+            {
+                DialogService.HideLoading();
+            }
 
             if (!isLatest)
             {

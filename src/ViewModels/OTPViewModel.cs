@@ -186,12 +186,14 @@ namespace Jalvalia.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    DialogService.HideLoading();
                     Logger.Error($"{ex.Source}" +
                                  "\n\n" +
                                  $"{ex.Message}" +
                                  "\n" +
                                  $"{ex.StackTrace}" +
                                  "\n=====================================================\n\n");
+                    await DialogService.DisplayAlert("", "Need internet connectivity to resend OTP.".ToUpper(), "OK");
                 }
             }
             else if (NavigationService.PreviousPageViewModel is SignUpViewModel)
@@ -220,12 +222,14 @@ namespace Jalvalia.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    DialogService.HideLoading();
                     Logger.Error($"{ex.Source}" +
                                  "\n\n" +
                                  $"{ex.Message}" +
                                  "\n" +
                                  $"{ex.StackTrace}" +
                                  "\n=====================================================\n\n");
+                    await DialogService.DisplayAlert("", "Need internet connectivity to resend OTP.".ToUpper(), "OK");
                 }
             }
         }

@@ -329,6 +329,7 @@ namespace Jalvalia.ViewModels
                 }
                 // Both flags are cleared whatever the channel was, since only one of them was set.
                 IsEmailCheckBusy = IsMobileCheckBusy = false;
+                IsBusy = false;
             }
             catch (Exception ex)
             {
@@ -351,6 +352,7 @@ namespace Jalvalia.ViewModels
                 }
                 DialogService.Toast(config);
                 IsEmailCheckBusy = IsMobileCheckBusy = false;
+                IsBusy = false;
                 Logger.Error(ex.Source + $"\n\n" + ex.Message + $"\n" + ex.StackTrace + $"\n=====================================================\n\n");
             }
         }
@@ -363,9 +365,10 @@ namespace Jalvalia.ViewModels
             try
             {
                 string action = await DialogService.DisplayActionSheet("Please select any one", "", null, SalutationButtons);
-                // An empty result, which the cancel text "" gives, falls back to "Mr.";
-                // _salutationValue is not changed by the chain below in that case.
-                SelectedSalutation = (action != "") ? action : SalutationButtons[1];
+                // An empty result, which the cancel text "" gives, falls back to "Mr.", and the
+                // chain below then records Mr as well.
+                action = !string.IsNullOrEmpty(action) ? action : SalutationButtons[1];
+                SelectedSalutation = action;
                 // Comparisons go by index into SalutationButtons, so relabelling a button does not
                 // break the mapping.
                 if (action == SalutationButtons[0])
@@ -406,8 +409,8 @@ namespace Jalvalia.ViewModels
             // Validate all fields
             if (Validate())
             {
-                // Every path after this inside the try must reach HideLoading; the catch below
-                // logs only.
+                // Every path after this inside the try must reach HideLoading, the catch below
+                // included.
                 DialogService.ShowLoading("Signing up...");
                 try
                 {
@@ -451,7 +454,9 @@ namespace Jalvalia.ViewModels
                 }
                 catch (Exception e)
                 {
+                    DialogService.HideLoading();
                     Logger.Error(e.Source + $"\n\n" + e.Message + $"\n" + e.StackTrace + $"\n=====================================================\n\n");
+                    await DialogService.DisplayAlert("", "NEED INTERNET CONNECTIVITY TO SIGN UP!", "Ok");
                 }
             }
             else

@@ -61,13 +61,24 @@ namespace Jalvalia.ViewModels
             // Returns silently when offline, with no alert, unlike the navigation handlers below.
             if (CheckConnection.DoINotHaveInternet()) return;
 
-            // The loading overlay must be hidden on every path; an exception from the version
-            // check would skip HideLoading and leave the mask up.
+            // The loading overlay is hidden on every path; a failed version check is logged and
+            // leaves the update check for the next time.
             DialogService.ShowLoading("", Acr.UserDialogs.MaskType.Black);
 
-            bool isLatest = await CrossLatestVersion.Current.IsUsingLatestVersion();
-
-            DialogService.HideLoading();
+            bool isLatest;
+            try
+            {
+                isLatest = await CrossLatestVersion.Current.IsUsingLatestVersion();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex.Source + "\n\n" + ex.Message + "\n" + ex.StackTrace + "\n=====================================================\n\n");
+                return;
+            }
+            finally
+            {
+                DialogService.HideLoading();
+            }
             
             if (!isLatest)
             {

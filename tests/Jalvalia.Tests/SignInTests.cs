@@ -93,6 +93,7 @@ namespace Jalvalia.Tests
 
                 phone.Type("MobileNumber", new Customer().Mobile);
                 Assert.True(Phone.WaitFor(() => vm.IsMobileUnique));
+                Assert.False(vm.IsBusy);
             }
         }
 
