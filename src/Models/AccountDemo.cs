@@ -12,7 +12,7 @@ namespace Jalvalia.Models
         /// 2,147,483,647.
         /// </summary>
         public long MobileNo { get; set; }
-        public int LandlineNo { get; set; }
+        public long LandlineNo { get; set; }
         public string StoreType { get; set; }
     }
 }

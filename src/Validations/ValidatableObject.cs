@@ -93,17 +93,17 @@ namespace Jalvalia.Validations
             if (ob == null)
                 return false;
             T r = ob.Value;
-            return this.Value.Equals(r);
+            return Equals(this.Value, r);
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return EqualityComparer<T>.Default.GetHashCode(Value);
         }
 
         public override string ToString()
         {
-            return Value.ToString();
+            return Value?.ToString();
         }
 
         protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)

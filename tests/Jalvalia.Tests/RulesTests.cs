@@ -51,6 +51,8 @@ namespace Jalvalia.Tests
             Assert.False(new IsPasswordRule<string>().Check("abcdefgh"));
             Assert.False(new IsPasswordRule<string>().Check("12345678"));
             Assert.False(new IsPasswordRule<string>().Check("abc123"));
+            Assert.True(new IsLettersNumbersAndSpacesRule<string>().Check("Asha Rao 2"));
+            Assert.False(new IsLettersNumbersAndSpacesRule<string>().Check("Asha-Rao"));
         }
     }
 }

@@ -404,9 +404,9 @@ namespace Jalvalia.Services.Service
                         response.Add(item);
                 }
 
-                // Only the first "pre" entry is re-added; any further matches are dropped. With no
-                // match, Find returns null and a null item is appended to the collection.
-                response.Add(all.Find(x => x.CallSubTypeName.ToLower().Contains("pre")));
+                // Every "pre" entry is re-added at the end, in the same order; with no match none is.
+                foreach (var item in all.FindAll(x => x.CallSubTypeName.ToLower().Contains("pre")))
+                    response.Add(item);
             }
             catch (Exception e)
             {

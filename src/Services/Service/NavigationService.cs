@@ -74,9 +74,8 @@ namespace Jalvalia.Services.Service
             }
             else if (page is LoginView || page is SignUpView || page is ForgotPasswordView || page is OTPView || page is ChangePasswordView)
             {
-                // The sign-in pages are pushed onto a root CustomNavigationView. Otherwise they
-                // are pushed, wrapped in a new CustomNavigationView, onto the current root's own
-                // Navigation.
+                // The sign-in pages are pushed onto a root CustomNavigationView. Otherwise the root
+                // is a MainView, and they are pushed onto its detail's navigation stack.
                 var navigationPage = Application.Current.MainPage as CustomNavigationView;
                 if (navigationPage != null)
                 {
@@ -84,7 +83,7 @@ namespace Jalvalia.Services.Service
                 }
                 else
                 {
-                    await Application.Current.MainPage.Navigation.PushAsync(new CustomNavigationView(page));
+                    await (Application.Current.MainPage as MainView).Detail.Navigation.PushAsync(page);
                 }
             }
             else

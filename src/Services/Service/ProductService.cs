@@ -219,6 +219,7 @@ namespace Jalvalia.Services.Service
                 }
 
                 HttpResponseMessage res = await Client.PostAsync(url, content);
+                res.EnsureSuccessStatusCode();
 
                 var response = await res.Content.ReadAsStringAsync();
 
@@ -280,6 +281,7 @@ namespace Jalvalia.Services.Service
                 }
 
                 HttpResponseMessage res = await Client.PostAsync(url, content);
+                res.EnsureSuccessStatusCode();
 
                 var response = res.Content.ReadAsStringAsync().Result;
 

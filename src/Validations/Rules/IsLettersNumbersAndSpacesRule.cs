@@ -5,10 +5,9 @@ namespace Jalvalia.Validations.Rules
     public class IsLettersNumbersAndSpacesRule<T> : IValidationRule<T>
     {
         /// <summary>
-        /// Despite the name, spaces are not in the class, so "ab 12" fails. Empty input fails
-        /// because of the plus.
+        /// Letters, digits and spaces, so "ab 12" passes. Empty input fails because of the plus.
         /// </summary>
-        const string lettersNumbersSpacesRegex = @"^[a-zA-Z0-9]+$";       
+        const string lettersNumbersSpacesRegex = @"^[a-zA-Z0-9 ]+$";       
 
         public string ValidationMessage { get; set; }
 		public bool Check(T value)
