@@ -307,7 +307,7 @@ namespace Jalvalia.ViewModels
 
         /// <summary>
         /// Resets every area field to its placeholder, new objects included, and reattaches the
-        /// rules. Street1 is not replaced, so it gains a second set of rules.
+        /// rules. Street1 is not replaced, so its old rules are cleared first.
         /// </summary>
         private async Task OnRefreshAddress()
         {
@@ -337,6 +337,7 @@ namespace Jalvalia.ViewModels
             };
 
             IsPinCodeDropDown = false;
+            Street1.Validations.Clear();
             AddValidations();
             await DialogService.DisplayAlert("", "Please fill Mandatory information!".ToUpper(), "OK");
         }
@@ -763,6 +764,8 @@ namespace Jalvalia.ViewModels
                 }
                 catch (Exception exe)
                 {
+                    DialogService.HideLoading();
+                    IsBusy = false;
                     this.Logger.Error(exe.Source + "\n\n" + exe.Message + "\n" + exe.StackTrace + "\n=====================================================\n\n");
                 }
             }

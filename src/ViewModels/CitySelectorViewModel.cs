@@ -87,20 +87,20 @@ namespace Jalvalia.ViewModels
                 if (string.IsNullOrEmpty(Settings.GeoLocatorState) && string.IsNullOrEmpty(Settings.GeoLocatorDistrict))
                 {
                     result = await _masterService.GetAllCities();
-                    Cities = new ObservableCollection<City>(result);
+                    Cities = result == null ? null : new ObservableCollection<City>(result);
                 }
                 else if (!string.IsNullOrEmpty(Settings.GeoLocatorState) && string.IsNullOrEmpty(Settings.GeoLocatorDistrict))
                 {
                     Guid.TryParse(Settings.GeoLocatorState, out var stateGuid);
                     result = await _masterService.GetCitiesByStateGuid(stateGuid);
-                    Cities = new ObservableCollection<City>(result);
+                    Cities = result == null ? null : new ObservableCollection<City>(result);
                 }
                 else
                 {
                     Guid.TryParse(Settings.GeoLocatorDistrict, out var districtGuid);
                     Guid.TryParse(Settings.GeoLocatorState, out var stateGuid);
                     result = await _masterService.GetCitiesByDistrictGuid(stateGuid, districtGuid);
-                    Cities = new ObservableCollection<City>(result);
+                    Cities = result == null ? null : new ObservableCollection<City>(result);
                 }
                 if (Cities == null)
                 {

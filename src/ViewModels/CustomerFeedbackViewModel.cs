@@ -324,7 +324,10 @@ namespace Jalvalia.ViewModels
                         // is always fixed to INVOICE_FROM_CAMERA.jpg.
                         FileType fileType = GetFileType(file.Path);
 
-                        var bytes = ReadFully(file.GetStream());
+                        byte[] bytes;
+                        using (var stream = file.GetStream())
+                            bytes = ReadFully(stream);
+                        DialogService.HideLoading();
 
                         if (fileType != FileType.None && bytes.Length != 0)
                         {
@@ -343,10 +346,9 @@ namespace Jalvalia.ViewModels
                             await DialogService.DisplayAlert("", "Please upload an Attachment within the following file types: jpg, png, bmp, gif, tiff, pdf, doc, docx".ToUpper(), "Ok");
                         }
 
-                        // Disposing the media file releases it; HideLoading follows on both the
-                        // success and the rejection paths.
+                        // Disposing the media file releases it; HideLoading came before any alert,
+                        // on both the success and the rejection paths.
                         file.Dispose();
-                        DialogService.HideLoading();
                     }
                     else
                     {

@@ -443,8 +443,8 @@ namespace Jalvalia.ViewModels
             {
                 UploadInvoiceFromPhotoCommand.Execute(null);
                 // The loading overlay is shown after the photo command starts, not awaited.
-                // OnPhotoUpload hides it on the success path and the cancelled path, but the
-                // permission-denied and exception paths do not hide it.
+                // OnPhotoUpload hides it on every path: success, cancel, denied permission and
+                // exceptions.
                 DialogService.ShowLoading("Uploading...", MaskType.Black);
             }
 
@@ -587,7 +587,10 @@ namespace Jalvalia.ViewModels
                         // option, so this check normally yields JPG.
                         var fileType = GetFileType(file.Path);
 
-                        var bytes = ReadFully(file.GetStream());
+                        byte[] bytes;
+                        using (var stream = file.GetStream())
+                            bytes = ReadFully(stream);
+                        DialogService.HideLoading();
 
                         if (fileType != FileType.None && bytes.Length > 0)
                         {
@@ -609,7 +612,6 @@ namespace Jalvalia.ViewModels
                         // The MediaFile is disposed only after its stream has been fully read into
                         // bytes.
                         file.Dispose();
-                        DialogService.HideLoading();
                     }
                     else
                     {
@@ -621,11 +623,13 @@ namespace Jalvalia.ViewModels
                 }
                 else
                 {
+                    DialogService.HideLoading();
                     await DialogService.DisplayAlert("Error", "Cannot proceed without storage and camera access permissions.", "Ok");
                 }
             }
             catch (Exception e)
             {
+                DialogService.HideLoading();
                 Logger.Error(e.Source + "\n\n" + e.Message + "\n" + e.StackTrace + "\n=====================================================\n\n");
             }
         }

@@ -753,6 +753,7 @@ namespace Jalvalia.ViewModels
                 }
                 catch (Exception e)
                 {
+                    DialogService.HideLoading();
                     Logger.Error( e.Source + "\n\n" + e.Message + "\n" + e.StackTrace + "\n=====================================================\n\n");
                 }
             }
@@ -783,28 +784,17 @@ namespace Jalvalia.ViewModels
             if (IsSerialNumberScanned)
             {
                 ProductSerialNumber.Value = "";
-                // The placeholders are built as new ValidatableObject instances with no validation
-                // rules, so after a reset Validate on these three fields no longer applies the
-                // rules added in AddValidations; only the placeholder-name checks in
-                // ValidateProductCategory and ValidateProductSubCategory still reject them.
-                SelectedProductSubCategory = new ValidatableObject<ProductSubCategory>
+                // The placeholders go into the same ValidatableObject instances, so the rules
+                // added in AddValidations still apply to these three fields after a reset.
+                SelectedProductSubCategory.Value = new ProductSubCategory {Name = "Product Sub Category*"};
+                SelectedProductCategory.Value = new ProductCategory
                 {
-                    Value = new ProductSubCategory {Name = "Product Sub Category*"}
-                };
-                SelectedProductCategory = new ValidatableObject<ProductCategory>
-                {
-                    Value = new ProductCategory
-                    {
-                        Name = "Product Category*"
-                    }
+                    Name = "Product Category*"
                 };
 
-                SelectedProductMaster = new ValidatableObject<ProductMaster>
+                SelectedProductMaster.Value = new ProductMaster
                 {
-                    Value = new ProductMaster
-                    {
-                        Name = "Product Code*"
-                    }
+                    Name = "Product Code*"
                 };
 
                 IsSerialNumberScanned = false;
@@ -885,8 +875,7 @@ namespace Jalvalia.ViewModels
             {
                 UploadInvoiceFromPhotoCommand.Execute(null);
                 // The loading dialog is shown after starting the photo command, which is not
-                // awaited; OnPhotoUpload hides it on each of its own exit paths except when it
-                // throws.
+                // awaited; OnPhotoUpload hides it on each of its own exit paths, a throw included.
                 DialogService.ShowLoading("Uploading...");
             }
         }
@@ -1016,7 +1005,10 @@ namespace Jalvalia.ViewModels
                         FileType fileType = GetFileType(file.Path);
                         // The stream is read into a byte array before the file is disposed below,
                         // since the data is needed after disposal.
-                        var imageStream = ReadFully(file.GetStream());
+                        byte[] imageStream;
+                        using (var stream = file.GetStream())
+                            imageStream = ReadFully(stream);
+                        DialogService.HideLoading();
                         if (fileType is FileType.None || imageStream.Length == 0)
                         {
                             if (imageStream.Length == 0)
@@ -1043,7 +1035,6 @@ namespace Jalvalia.ViewModels
                             InvoiceUploadText = SelectedInvoiceFile.Value.FileName;
                         }
                         file.Dispose();
-                        DialogService.HideLoading();
                         ValidateInvoiceFile();
                     }
                     else
@@ -1062,6 +1053,7 @@ namespace Jalvalia.ViewModels
             }
             catch (Exception e)
             {
+                DialogService.HideLoading();
                 Logger.Error( e.Source + "\n\n" + e.Message + "\n" + e.StackTrace + "\n=====================================================\n\n");
             }
         }

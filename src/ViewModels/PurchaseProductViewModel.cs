@@ -102,10 +102,10 @@ namespace Jalvalia.ViewModels
             }
             catch (Exception ex)
             {
-                // On an exception BrowserSource keeps its previous value, which is null on first
-                // load, so the browser may open nothing.
+                // On an exception the browser falls back to the public shop page as well.
                 Logger.Error(ex.Source + "\n\n" + ex.Message + "\n" + ex.StackTrace + "\n" +
                           "=====================================================\n\n");
+                BrowserSource = "http://www.shop.example";
             }
             IsBusy = false;
         }

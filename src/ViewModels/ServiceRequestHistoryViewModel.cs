@@ -322,9 +322,9 @@ namespace Jalvalia.ViewModels
         {
             ApplyOpenFilter = false;
             ApplyClosedFilter = true;
-            // Closed requests older than 30 days are left out; a closed request with no RaisedOn
-            // throws here. For example, one raised 31 days ago is hidden.
-            var closedGroup = MyRequests.Where(x => CheckIfStatus(x.Status.ToLower(), "closed") && ((DateTime.Now-x.RaisedOn.Value).TotalDays <= 30)).ToList();
+            // Closed requests older than 30 days are left out, and so is a closed request with no
+            // RaisedOn. For example, one raised 31 days ago is hidden.
+            var closedGroup = MyRequests.Where(x => CheckIfStatus(x.Status.ToLower(), "closed") && ((DateTime.Now-x.RaisedOn)?.TotalDays <= 30)).ToList();
 
             CreateGroupedList(new ObservableCollection<ServiceRequestHistory>(closedGroup));
         }

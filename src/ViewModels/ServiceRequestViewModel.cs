@@ -697,7 +697,10 @@ namespace Jalvalia.ViewModels
                         // The type is taken from the saved path, while the stored name is always
                         // the fixed name given in the options.
                         var fileType = GetFileType(file.Path);
-                        var dataArray = ReadFully(file.GetStream());
+                        byte[] dataArray;
+                        using (var stream = file.GetStream())
+                            dataArray = ReadFully(stream);
+                        DialogService.HideLoading();
 
                         if (fileType != FileType.None && dataArray.Length != 0)
                         {
@@ -718,7 +721,6 @@ namespace Jalvalia.ViewModels
                         // The media file is disposed only after its stream has been copied into
                         // the byte array.
                         file.Dispose();
-                        DialogService.HideLoading();
                     }
                     else
                     {
@@ -841,6 +843,7 @@ namespace Jalvalia.ViewModels
                 catch (Exception ex)
                 {
                     Logger.Error(ex.Source + "\n\n" + ex.Message + "\n" + ex.StackTrace + "\n=====================================================\n\n");
+                    await DialogService.DisplayAlert("", "Need internet connectivity to submit service request!".ToUpper(), "Ok");
                 }
             }
             else

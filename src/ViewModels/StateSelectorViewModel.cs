@@ -62,7 +62,7 @@ namespace Jalvalia.ViewModels
             try
             {
                 List<State> _Nature = await _masterService.GetAllStates();
-                States = new ObservableCollection<State>(_Nature);
+                States = _Nature == null ? null : new ObservableCollection<State>(_Nature);
                 if (States == null)
                 {
                     await DialogService.DisplayAlert("", "Need internet connectivity to fetch States.", "OK");

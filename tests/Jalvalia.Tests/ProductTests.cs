@@ -35,11 +35,20 @@ namespace Jalvalia.Tests
         {
             var customer = Customer.Registered();
             var invoice = Customer.Photo(1600, 1200);
-            using (var phone = TestPhone.SignedInWithAddress(customer, "2026-11-02", "Choose from files", invoice, "ok"))
+            using (var phone = TestPhone.SignedInWithAddress(customer, "ok", "2026-11-02", "Choose from files", invoice, "ok"))
             {
                 phone.Tap("New Product Registration");
                 phone.Shows<ProductRegistrationView>();
                 var form = phone.ViewModel<ProductRegistrationViewModel>();
+                // A cleared serial leaves the product to be picked again before a submit.
+                phone.Type("serialNumber", "js15a00001");
+                Assert.True(Phone.WaitFor(() => form.IsSerialNumberScanned));
+                phone.Tap("CLEAR");
+                phone.Type("serialNumber", "NEW5555");
+                Assert.True(Phone.WaitFor(() => form.IsProductCategorySubCategoryEditable));
+                phone.Tap("Add Product");
+                phone.Printed("PRODUCT CATEGORY, PRODUCT SUB CATEGORY, ");
+
                 phone.Type("serialNumber", "js15a00001");
                 Assert.True(Phone.WaitFor(() => form.SelectedProductSubCategory.Value.Name == "Split AC" && form.IsFormFieldEditabled));
                 Assert.Equal("Air Conditioners", form.SelectedProductCategory.Value.Name);
@@ -51,6 +60,11 @@ namespace Jalvalia.Tests
                 Assert.True(Phone.WaitFor(() => form.InvoiceUploadSuccess));
                 using (var resized = SKBitmap.Decode(form.SelectedInvoiceFile.Value.DataArray))
                     Assert.Equal((800, 600), (resized.Width, resized.Height));
+
+                // A dealer pin code cleared after its check fails the submit, which lifts the mask.
+                phone.Type("DealerPinCode", "");
+                phone.Tap("Add Product");
+                phone.Type("DealerPinCode", "411001");
 
                 phone.Tap("Add Product");
                 phone.Printed($"DEAR {customer.FirstName.ToUpper()}, YOUR REQUEST FOR REGISTERING SPLIT AC WITH SERIAL NO. JS15A00001 THROUGH APP HAS BEEN RECEIVED.");

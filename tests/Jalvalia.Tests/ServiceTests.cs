@@ -140,6 +140,7 @@ namespace Jalvalia.Tests
                 new ServiceRequestHistory { RequestType = "Repair", Status = "CLOSED", RaisedOn = DateTime.Now.AddDays(-10) },
                 new ServiceRequestHistory { RequestType = "Installation", Status = "Work Done", RaisedOn = DateTime.Now.AddDays(-29) },
                 new ServiceRequestHistory { RequestType = "Installation", Status = "cancelled", RaisedOn = DateTime.Now.AddDays(-31) },
+                new ServiceRequestHistory { RequestType = "Repair", Status = "Closed" },
             });
         }
 
