@@ -198,6 +198,21 @@ namespace Jalvalia.Views
             MessagingCenter.Unsubscribe<object>(this, "GO_BACK");
         }
 
+        /// <summary>
+        /// Once the page is popped, it stops listening to the selectors and to NO_INTERNET.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent != null)
+                return;
+            MessagingCenter.Unsubscribe<StateSelectorView, State>(this, Constants.CUSP_SELECT_STATE);
+            MessagingCenter.Unsubscribe<DistrictSelectorView, District>(this, Constants.CUSP_SELECT_DISTRICT);
+            MessagingCenter.Unsubscribe<CitySelectorView, City>(this, Constants.CUSP_SELECT_CITY);
+            MessagingCenter.Unsubscribe<PinCodeSelectorView, PinCode>(this, Constants.CUSP_SELECT_PINCODE);
+            MessagingCenter.Unsubscribe<object>(this, Constants.NO_INTERNET);
+        }
+
         protected override bool OnBackButtonPressed()
         {
             Device.BeginInvokeOnMainThread(async () =>

@@ -69,7 +69,7 @@ namespace Jalvalia.Views
             this.Password.Unfocused += new EventHandler<FocusEventArgs>((sender, e) =>
             {
                 const string pattern = @"^(?=.*[A-Za-z])(?=.*\d)[A-Za-z\d]{8,}$";
-                if (!System.Text.RegularExpressions.Regex.IsMatch(Password.Text,pattern) )
+                if (!System.Text.RegularExpressions.Regex.IsMatch(Password.Text ?? "",pattern) )
                 {
                     Device.BeginInvokeOnMainThread( async()=>
                         {
@@ -84,7 +84,7 @@ namespace Jalvalia.Views
             });
             this.Password.Completed += new EventHandler((sender, e) => {
                 const string pattern = @"^(?=.*[A-Za-z])(?=.*\d)[A-Za-z\d]{8,}$";
-                if (System.Text.RegularExpressions.Regex.IsMatch(Password.Text, pattern))
+                if (System.Text.RegularExpressions.Regex.IsMatch(Password.Text ?? "", pattern))
                 {
                     ConfirmPassword.Focus();
                 }
@@ -209,6 +209,7 @@ namespace Jalvalia.Views
         {
             base.OnAppearing();
             enteredPin.Focus();
+            enteredPin.Completed -= EnteredPin_Completed;
             enteredPin.Completed += EnteredPin_Completed;
         }
 

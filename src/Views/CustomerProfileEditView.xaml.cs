@@ -37,7 +37,7 @@ namespace Jalvalia.Views
             viewModel.DateOfAnniversary = profile.Doa.Date;
 
             // Sends the updated profile to the previous screen before popping. The subscription is
-            // dropped in OnDisappearing.
+            // dropped once the page is popped, so a page shown over this one leaves it in place.
             MessagingCenter.Subscribe<object>(this, "GO_BACK_PROFILE", (sender) =>
             {
                 MessagingCenter.Send<object, CustomerProfile>(this, "REFRESH_PROFILE_DATA", viewModel.UpdatedProfile);
@@ -67,10 +67,11 @@ namespace Jalvalia.Views
             return true;
         }
 
-        protected override void OnDisappearing()
+        protected override void OnParentSet()
         {
-            base.OnDisappearing();
-            MessagingCenter.Unsubscribe<object>(this, "GO_BACK_PROFILE");
+            base.OnParentSet();
+            if (Parent == null)
+                MessagingCenter.Unsubscribe<object>(this, "GO_BACK_PROFILE");
         }
     }
 }

@@ -42,6 +42,10 @@ namespace Jalvalia.Views
                 vm.DeleteAddressCommand.Execute(args);
             });
 
+            // The two refresh messages come while another page is on top, so they stay subscribed
+            // until the page is popped; an earlier appearance's subscription is replaced, not added to.
+            MessagingCenter.Unsubscribe<object>(this, "REFRESH_ADDRESS_LIST");
+            MessagingCenter.Unsubscribe<object, CustomerProfile>(this, "REFRESH_PROFILE_DATA");
             MessagingCenter.Subscribe<object>(this, "REFRESH_ADDRESS_LIST", (sender) =>
             {
                 vm.FetchAddressesCommand.Execute(null);
@@ -68,6 +72,16 @@ namespace Jalvalia.Views
             base.OnDisappearing();
             MessagingCenter.Unsubscribe<MyAddressTemplateView, Address>(this, "EDIT_ADDRESS");
             MessagingCenter.Unsubscribe<MyAddressTemplateView, Address>(this, "DELETE_ADDRESS");
+            MessagingCenter.Unsubscribe<object>(this, Constants.NO_INTERNET);
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent != null)
+                return;
+            MessagingCenter.Unsubscribe<object>(this, "REFRESH_ADDRESS_LIST");
+            MessagingCenter.Unsubscribe<object, CustomerProfile>(this, "REFRESH_PROFILE_DATA");
         }
 
         private void listProfile_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -185,7 +185,7 @@ namespace Jalvalia.Views
                     Settings.MobileNumber = "";
                     Settings.PinCode = "";
 
-                    Application.Current.MainPage = new CustomNavigationView(page);
+                    Application.Current.MainPage = page;
                 }
             }
         }

@@ -39,10 +39,12 @@ namespace Jalvalia.Views
             Pin5.TextChanged += Pin5_TextChanged;
             Pin6.TextChanged += Pin6_TextChanged;
 
-            // This runs on every layout pass, so each relayout sends focus back to the first box.
+            // This runs on every layout pass; focus goes to the first box only while no digit is
+            // entered, so a relayout while typing leaves the focus where it is.
             LayoutChanged += (s, e) =>
             {
-                Pin1.Focus();
+                if (string.IsNullOrEmpty(Pin))
+                    Pin1.Focus();
             };
 
             // Any "CLEAR_OTP" message whose sender is typed as object empties all six boxes.

@@ -53,7 +53,9 @@ namespace Jalvalia.Views
             base.OnAppearing();
 
             enteredOtp.Focus();
+            enteredOtp.TextChanged -= EnteredOtp_TextChanged;
             enteredOtp.TextChanged += EnteredOtp_TextChanged;
+            enteredOtp.Completed -= EnteredOtp_Completed;
             enteredOtp.Completed += EnteredOtp_Completed;
 
             //Service Trackers

@@ -13,8 +13,7 @@ namespace Jalvalia.Views
     public partial class ProductRegistrationView : ContentPage
     {
         /// <summary>
-        /// Subscriptions are keyed to this page; nothing shown unsubscribes them, so every instance
-        /// keeps receiving these messages.
+        /// Subscriptions are keyed to this page; they are removed once the page is popped.
         /// </summary>
         public ProductRegistrationView()
         {
@@ -117,6 +116,20 @@ namespace Jalvalia.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent != null)
+                return;
+            MessagingCenter.Unsubscribe<ProductSubCategoriesView, Models.ProductSubCategory>(this, Constants.PRR_SELECT_SUB_CAT);
+            MessagingCenter.Unsubscribe<ProductCategoriesView, Models.ProductCategory>(this, Constants.PRR_SELECT_CAT);
+            MessagingCenter.Unsubscribe<ProductMastersView, Models.ProductMaster>(this, Constants.PRR_SELECT_MAST);
+            MessagingCenter.Unsubscribe<AddressSelectorView, Models.Address>(this, Constants.PRR_SELECT_ADDRESS);
+            MessagingCenter.Unsubscribe<object, string>(this, Constants.NO_INTERNET);
+            MessagingCenter.Unsubscribe<object>(this, "FOCUS_SERIAL_NUMBER");
+            MessagingCenter.Unsubscribe<object, string>(this, "NOTIFICATION_RECEIVED");
         }
     }
 }

@@ -52,12 +52,12 @@ namespace Jalvalia.Views
         private void VideoView_Navigating(object sender, WebNavigatingEventArgs e)
         {
             // This is a plain substring test on the whole URL, so a match anywhere, including in
-            // the query string, blocks the page.
+            // the query string, blocks the page: the navigation is cancelled and the player stays.
             if (e.Url.Contains("channel") || e.Url.Contains("signin") || e.Url.Contains("watch")
                 || e.Url.Contains("facebook") || e.Url.Contains("twitter") || e.Url.Contains("support"))
             {
               
-                VideoView.GoBack();
+                e.Cancel = true;
             }
             else
                 Loading.IsVisible = true;

@@ -82,6 +82,12 @@ namespace Jalvalia.Tests
             var photo = Customer.Photo(640, 480);
             using (var phone = TestPhone.SignedInWithAddress(customer, "https://jalvalia.example/p/NEW7788", "ok", "2026-11-02", "ok", "Take a Photo", photo, "ok"))
             {
+                // A registration page left earlier no longer takes the pickers' choices.
+                phone.Tap("New Product Registration");
+                phone.Shows<ProductRegistrationView>();
+                var left = phone.ViewModel<ProductRegistrationViewModel>();
+                phone.NavigateBack();
+                phone.Shows<WelcomeView>();
                 phone.Tap("New Product Registration");
                 phone.Shows<ProductRegistrationView>();
                 var form = phone.ViewModel<ProductRegistrationViewModel>();
@@ -100,6 +106,7 @@ namespace Jalvalia.Tests
                 phone.Pick("SelectionProductCategorySubCategoryListView", c => ((ProductSubCategory)c).Name == "Top Load");
                 phone.Shows<ProductRegistrationView>();
                 Assert.True(Phone.WaitFor(() => form.SelectedProductSubCategory.Value.Name == "Top Load"));
+                Assert.Equal("Product Category*", left.SelectedProductCategory.Value.Name);
 
                 FillInvoice(phone, "999999");
                 phone.Printed("THE DEALER'S PIN CODE 999999 DOES NOT EXIST. PLEASE ENTER AGAIN");

@@ -75,8 +75,12 @@ namespace Jalvalia.Tests
         public void AnEditedProfileIsSavedAndShownAndADismissedSalutationSheetShowsMr()
         {
             var customer = Customer.Registered();
-            using (var phone = TestPhone.SignedIn(customer, "", "Dr.", "1990-03-05", "ok"))
+            using (var phone = TestPhone.SignedIn(customer, "", "Dr.", "1990-03-05", "Yes", "ok"))
             {
+                // A profile page left earlier no longer takes the update.
+                var left = OpenProfile(phone);
+                phone.NavigateBack();
+                phone.Shows<WelcomeView>();
                 OpenProfile(phone);
                 phone.Tap("\uF044");
                 phone.Shows<CustomerProfileEditView>();
@@ -91,6 +95,10 @@ namespace Jalvalia.Tests
                 phone.Type("AltMobileNumber", "9123456780");
                 phone.Tap("Select Date of Birth");
                 Assert.True(Phone.WaitFor(() => edit.SelectedDateOfBirth == "Mar 05, 1990"));
+                phone.Tap("\uF0F3");
+                phone.Shows<NotificationsView>();
+                phone.NavigateBack();
+                phone.Shows<CustomerProfileEditView>();
                 phone.Tap("Submit");
 
                 phone.Printed("YOUR PROFILE HAS BEEN UPDATED.");
@@ -99,6 +107,7 @@ namespace Jalvalia.Tests
                 Assert.True(Phone.WaitFor(() => profile.FirstName == "MEERA" && profile.Salutation == "Dr."));
                 Assert.Equal("9123456780", profile.AltMobileNumber);
                 Assert.Equal("Mar 05, 1990", profile.DateOfBirth);
+                Assert.Equal(customer.FirstName, left.FirstName);
 
                 phone.NavigateBack();
                 phone.Shows<WelcomeView>();
@@ -113,11 +122,18 @@ namespace Jalvalia.Tests
             using (var phone = TestPhone.SignedIn(customer, "ok", "ok"))
             {
                 var profile = OpenProfile(phone);
+                // An address form left earlier no longer takes the selectors' picks.
+                phone.Tap("\uF067");
+                phone.Shows<AddressDetailsView>();
+                var left = phone.ViewModel<AddressDetailsViewModel>();
+                phone.NavigateBack();
+                phone.Shows<CustomerProfileView>();
                 AddAddressByPicking(phone, "12 Park Road", "Maharashtra", "Pune", "Pune", "411038");
                 phone.Printed("YOUR ADDRESS HAS BEEN SUCCESFULLY ADDED TO OUR RECORDS!");
                 phone.Shows<CustomerProfileView>();
                 Assert.True(Phone.WaitFor(() => profile.Addresses.Count == 1));
                 Assert.Equal("12 Park Road, Pune, Pune, Maharashtra - 411038", profile.Addresses[0].FullAddress);
+                Assert.Equal("State", left.SelectedState.Value.Name);
                 var pinCodeId = Phone.MainThread.Invoke(() => Settings.PinCode);
                 Assert.False(string.IsNullOrEmpty(pinCodeId));
 

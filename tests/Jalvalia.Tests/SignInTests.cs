@@ -150,7 +150,7 @@ namespace Jalvalia.Tests
         public void AForgottenPasswordIsReplacedWithTheCodeSentAndTheNewOneSignsIn()
         {
             var customer = Customer.Registered();
-            using (var phone = new TestPhone("ok").Start())
+            using (var phone = new TestPhone("ok", "ok").Start())
             {
                 OpenLogin(phone);
                 phone.Type("UserName", customer.Mobile);
@@ -160,6 +160,8 @@ namespace Jalvalia.Tests
                 phone.Shows<ChangePasswordView>();
 
                 phone.Type("enteredPin", phone.CodeSentTo(customer.Mobile));
+                phone.Type("Password", null);
+                phone.Printed("Password should be alphanumeric");
                 phone.Type("Password", "newpass99");
                 phone.Type("ConfirmPassword", "newpass99");
                 phone.Tap("Submit");

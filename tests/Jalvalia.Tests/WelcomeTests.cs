@@ -84,6 +84,7 @@ namespace Jalvalia.Tests
                 phone.Shows<WelcomeView>();
                 phone.Menu("Logout");
                 phone.Shows<HomeView>();
+                Assert.IsType<HomeView>(Phone.MainThread.Invoke(() => ((Xamarin.Forms.NavigationPage)Phone.App.MainPage).CurrentPage));
                 Assert.Equal("", Phone.MainThread.Invoke(() => Settings.CustomerId));
             }
             using (var phone = TestPhone.SignedIn(customer))
