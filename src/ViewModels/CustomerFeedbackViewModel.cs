@@ -35,7 +35,7 @@ namespace Jalvalia.ViewModels
             "Take a Photo",
             "Choose from files",
         };
-        ObservableCollection<CustomerFeedbackType> eccLevels = new ObservableCollection<CustomerFeedbackType>();
+        ObservableCollection<CustomerFeedbackType> feedbackTypes = new ObservableCollection<CustomerFeedbackType>();
         #endregion
 
         public string InvoiceUploadText
@@ -113,19 +113,19 @@ namespace Jalvalia.ViewModels
             }
         }
 
-        public ObservableCollection<CustomerFeedbackType> ECCLevels
+        public ObservableCollection<CustomerFeedbackType> FeedbackTypes
         {
             get
             {
-                return eccLevels;
+                return feedbackTypes;
             }
             set
             {
-                if (Equals(eccLevels, value))
+                if (Equals(feedbackTypes, value))
                     return;
 
-                eccLevels = value;
-                RaisePropertyChanged(() => ECCLevels);
+                feedbackTypes = value;
+                RaisePropertyChanged(() => FeedbackTypes);
             }
         }
         public CustomerFeedbackViewModel(ICustomerService customerService)
@@ -133,7 +133,7 @@ namespace Jalvalia.ViewModels
             SelectedInvoiceFile = new InvoiceFileData();
 
             // The category list holds every value of CustomerFeedbackType in declaration order.
-            ECCLevels = new ObservableCollection<CustomerFeedbackType>(System.Enum.GetValues(typeof(CustomerFeedbackType)).OfType<CustomerFeedbackType>().ToList());
+            FeedbackTypes = new ObservableCollection<CustomerFeedbackType>(System.Enum.GetValues(typeof(CustomerFeedbackType)).OfType<CustomerFeedbackType>().ToList());
 
             _customerService = customerService;
 
@@ -400,8 +400,8 @@ namespace Jalvalia.ViewModels
             {
                 ContGuid = Settings.CustomerId,
                 FeedbackMessage = FeedbackMessageInput.Value,
-                FeedbackType = (CustomerFeedbackType)Enum.Parse(typeof(CustomerFeedbackType), SelectedCategory.Value.ToString()),
-                Attachment = SelectedInvoiceFile.DataArray != null ? SelectedInvoiceFile.DataArray?.Length != 0 ? Convert.ToBase64String(SelectedInvoiceFile.DataArray) : "" : "",
+                FeedbackType = SelectedCategory.Value,
+                Attachment = SelectedInvoiceFile.DataArray != null && SelectedInvoiceFile.DataArray.Length != 0 ? Convert.ToBase64String(SelectedInvoiceFile.DataArray) : "",
             };
             try
             {
@@ -417,7 +417,7 @@ namespace Jalvalia.ViewModels
                     // Success requires a non-null reply, a status that reads "success" in any
                     // letter case, and a non-empty ContGuid; a success status without ContGuid
                     // falls to the final failure branch.
-                    if (feedbackStatus != null && feedbackStatus.status.ToString().ToLower().Equals("success") && !string.IsNullOrEmpty(feedbackStatus.ContGuid))
+                    if (feedbackStatus != null && feedbackStatus.status.ToLower().Equals("success") && !string.IsNullOrEmpty(feedbackStatus.ContGuid))
                     {
                         await DialogService.DisplayAlert("Success!", "Your feedback has been successfully submitted.".ToUpper(), "OK");
                         // Navigation is reinitialised only after the user dismisses the success
@@ -425,7 +425,7 @@ namespace Jalvalia.ViewModels
                         await NavigationService.InitializeAsync();
 
                     }
-                    else if(feedbackStatus != null && !feedbackStatus.status.ToString().ToLower().Equals("success"))
+                    else if(feedbackStatus != null && !feedbackStatus.status.ToLower().Equals("success"))
                     {
                         await DialogService.DisplayAlert("", "Your feedback was not submitted. Please try again.".ToUpper(), "OK");
                     }

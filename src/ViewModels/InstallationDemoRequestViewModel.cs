@@ -671,7 +671,7 @@ namespace Jalvalia.ViewModels
                     // Contact details come from the stored Settings, not from the FirstName,
                     // LastName, MobileNumber and Email fields on this page. Those fields are not
                     // part of Validate, so they never block a submit.
-                    var wrapper = new InstallationDemoRequest
+                    var request = new InstallationDemoRequest
                     {
                         Method = "CreateWODemo",
                         IncidentType = SelectedRequestType.Value.CallSubTypeId,
@@ -686,7 +686,7 @@ namespace Jalvalia.ViewModels
                         Attachment = SelectedInvoiceFile.DataArray == null || SelectedInvoiceFile.DataArray.Length == 0 ? "" : Convert.ToBase64String(SelectedInvoiceFile.DataArray)
             };
 
-                    var response = await _serviceRequestService.CreateInstallationDemoRequest(wrapper);
+                    var response = await _serviceRequestService.CreateInstallationDemoRequest(request);
 
                     // A successful create returns the app to its root page, so this form is
                     // discarded.
@@ -854,11 +854,10 @@ namespace Jalvalia.ViewModels
         #region COMMON METHODS
         private FileType GetFileType(string fileName)
         {
-            // Despite its name, lastDotIndex holds every segment split at '.'. The last segment is
-            // taken as the extension, so a name with no dot yields the whole name and maps to
-            // None. For example, "bill.final.PDF" gives "pdf".
-            var lastDotIndex = fileName.Split('.');
-            var format = lastDotIndex[lastDotIndex.Length - 1];
+            // The last segment after a '.' is taken as the extension, so a name with no dot yields
+            // the whole name and maps to None. For example, "bill.final.PDF" gives "pdf".
+            var parts = fileName.Split('.');
+            var format = parts[parts.Length - 1];
 
             switch (format.ToLowerInvariant())
             {

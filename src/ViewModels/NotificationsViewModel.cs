@@ -82,13 +82,13 @@ namespace Jalvalia.ViewModels
             DialogService.ShowLoading("", MaskType.Gradient);
             try
             {
-                var notificationsSubResponse = await _customerService.GetNotifications(new Notification() 
+                var notifications = await _customerService.GetNotifications(new Notification() 
                 { QueryDate = DateTime.Now.ToString("yyyy-MM-dd") });
 
-                if (notificationsSubResponse != null)
+                if (notifications != null)
                 {
-                    Notifications = notificationsSubResponse;
-                    ListIsNotEmpty = notificationsSubResponse.Count > 0;
+                    Notifications = notifications;
+                    ListIsNotEmpty = notifications.Count > 0;
                     Settings.NotificationUnredCount = 0;
                 }
                 else

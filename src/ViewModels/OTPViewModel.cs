@@ -165,10 +165,10 @@ namespace Jalvalia.ViewModels
                 DialogService.ShowLoading("Resending OTP...", MaskType.Clear);
                 try
                 {
-                    var logger = await _customerService.ValidateCustomerOTP(LoginData.UName);
-                    if (logger != null)
+                    var login = await _customerService.ValidateCustomerOTP(LoginData.UName);
+                    if (login != null)
                     {
-                        TempOtp = logger.OTP;
+                        TempOtp = login.OTP;
                         DialogService.HideLoading();
                         var toastConfig = new ToastConfig("OTP resent!")
                         {

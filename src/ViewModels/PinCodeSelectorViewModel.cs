@@ -96,8 +96,8 @@ namespace Jalvalia.ViewModels
                     && string.IsNullOrEmpty(Settings.GeoLocatorState)
                     && string.IsNullOrEmpty(Settings.GeoLocatorDistrict))
                 {
-                    var tempPinCodes = await _masterService.GetAllPinCodes();
-                    PinCodes = new ObservableCollection<PinCode>(tempPinCodes);
+                    var pinCodes = await _masterService.GetAllPinCodes();
+                    PinCodes = new ObservableCollection<PinCode>(pinCodes);
                 }
                 else if (!string.IsNullOrEmpty(Settings.GeoLocatorCity))
                 {

@@ -17,7 +17,7 @@ namespace Jalvalia.ViewModels
         #region FIELDS
         private IProductService _productService;
         private ObservableCollection<ProductMaster> productMasters;
-        private ProductMaster selectedandmade;
+        private ProductMaster selectedProductMaster;
         private string productSubCategoryFilter;
         #endregion
 
@@ -35,11 +35,11 @@ namespace Jalvalia.ViewModels
 
         public ProductMaster SelectedProductMaster
         {
-            get { return selectedandmade; }
+            get { return selectedProductMaster; }
             set
             {
-                if (Equals(selectedandmade, value)) return;
-                selectedandmade = value;
+                if (Equals(selectedProductMaster, value)) return;
+                selectedProductMaster = value;
                 OnPropertyChanged(nameof(SelectedProductMaster));
             }
         }

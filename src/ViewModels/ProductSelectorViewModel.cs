@@ -15,11 +15,11 @@ namespace Jalvalia.ViewModels
     /// </summary>
     public class ProductSelectorViewModel : Base.ViewModelBase
     {
-        private IProductService _masterService;
-        public ProductSelectorViewModel(IProductService masterService)
+        private IProductService _productService;
+        public ProductSelectorViewModel(IProductService productService)
         {
             SelectedProduct = new ExistingProducts();
-            _masterService = masterService;
+            _productService = productService;
             // Fires the fetch without awaiting it, so the constructor returns before Products is
             // filled.
             FetchProductsCommand.Execute(null);
@@ -30,7 +30,7 @@ namespace Jalvalia.ViewModels
             IsBusy = true;
             try
             {
-                var prods = await _masterService.GetCustomerProducts();
+                var prods = await _productService.GetCustomerProducts();
                 // Null is kept as null rather than turned into an empty collection, so the check
                 // below can tell a failed fetch from an empty list.
                 Products = prods == null ? null : new ObservableCollection<ExistingProducts>(prods);

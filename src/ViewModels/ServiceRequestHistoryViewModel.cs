@@ -257,30 +257,30 @@ namespace Jalvalia.ViewModels
 
             // Titles keep the order in which they first appear, so groups follow the order of the
             // source list.
-            foreach (var group in res)
+            foreach (var request in res)
             {
-                if (!distinctTitles.Contains(group.RequestType))
+                if (!distinctTitles.Contains(request.RequestType))
                 {
-                    distinctTitles.Add(group.RequestType);
+                    distinctTitles.Add(request.RequestType);
                 }
             }
 
             foreach (var item in distinctTitles)
             {
-                var temp = new HistoryGroupType(item);
+                var fullGroup = new HistoryGroupType(item);
                 foreach (var req in res.Where(x => x.RequestType == item))
                 {
-                    temp.Add(req);
+                    fullGroup.Add(req);
                 }
                 // Set from the full group so the header count stays right while the group is
                 // collapsed.
-                temp.ProductCount = temp.Count;
-                AllGroups.Add(temp);
+                fullGroup.ProductCount = fullGroup.Count;
+                AllGroups.Add(fullGroup);
 
                 // The shown group starts empty, so every group starts collapsed with only its
                 // header and count.
                 var mirror = new HistoryGroupType(item);
-                mirror.ProductCount = temp.Count;
+                mirror.ProductCount = fullGroup.Count;
                 Groups.Add(mirror);
             }
             // An empty filter result shows the empty-list state instead of headers.
@@ -304,17 +304,17 @@ namespace Jalvalia.ViewModels
             Groups = new ObservableCollection<HistoryGroupType>();
             foreach (var group in AllGroups)
             {
-                var gr = new HistoryGroupType(group.Title, group.Expanded);
-                gr.ProductCount = group.Count;
+                var shownGroup = new HistoryGroupType(group.Title, group.Expanded);
+                shownGroup.ProductCount = group.Count;
 
                 if (group.Expanded)
                 {
                     foreach (ServiceRequestHistory elem in group)
                     {
-                        gr.Add(elem);
+                        shownGroup.Add(elem);
                     }
                 }
-                Groups.Add(gr);
+                Groups.Add(shownGroup);
             }
         }
 

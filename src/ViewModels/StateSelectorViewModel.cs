@@ -61,8 +61,8 @@ namespace Jalvalia.ViewModels
 
             try
             {
-                List<State> _Nature = await _masterService.GetAllStates();
-                States = _Nature == null ? null : new ObservableCollection<State>(_Nature);
+                List<State> states = await _masterService.GetAllStates();
+                States = states == null ? null : new ObservableCollection<State>(states);
                 if (States == null)
                 {
                     await DialogService.DisplayAlert("", "Need internet connectivity to fetch States.", "OK");

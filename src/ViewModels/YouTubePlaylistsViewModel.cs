@@ -194,13 +194,13 @@ namespace Jalvalia.ViewModels
                     var playlistNamesAry = youTubeApiResponse.PlaylistNames.Trim().Split(',').ToList();
                     var playlistImagesAry = youTubeApiResponse.PlaylistImages.Trim().Split(',').ToList();
 
-                    for (int v = 0; v < playlistIdsAry.Count; v++)
+                    for (int i = 0; i < playlistIdsAry.Count; i++)
                     {
                         youtubePlaylists.Add(new YouTubePlaylist
                         {
-                            Id = playlistIdsAry[v],
-                            Title = playlistNamesAry[v],
-                            DefaultThumbnailUrl = playlistImagesAry[v]
+                            Id = playlistIdsAry[i],
+                            Title = playlistNamesAry[i],
+                            DefaultThumbnailUrl = playlistImagesAry[i]
                         });
                     }
                 }
