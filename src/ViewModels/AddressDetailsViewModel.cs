@@ -270,9 +270,9 @@ namespace Jalvalia.ViewModels
                 }
 
                 // Leaving for notifications abandons this form, so the user must confirm first.
-                var Response = await DialogService.DisplayAlert("", "Do you want to exit?".ToUpper(), "Yes", "No");
+                var confirmed = await DialogService.DisplayAlert("", "Do you want to exit?".ToUpper(), "Yes", "No");
 
-                if (!Response)
+                if (!confirmed)
                 {
                     return;
                 }
@@ -295,9 +295,9 @@ namespace Jalvalia.ViewModels
         /// </summary>
         private async Task OnGoBack()
         {
-            var Response = await DialogService.DisplayAlert("", "Do you really want to exit?".ToUpper(), "Yes", "No");
+            var confirmed = await DialogService.DisplayAlert("", "Do you really want to exit?".ToUpper(), "Yes", "No");
 
-            if (!Response)
+            if (!confirmed)
             {
                 return;
             }
@@ -461,7 +461,7 @@ namespace Jalvalia.ViewModels
                  
                 var res = await _masterService.GetCityAndStateByPinCode(SelectedPinCode.Value);
 
-                if (res != null && res.UserEnteredPinCodeIsValid == true)
+                if (res != null && res.UserEnteredPinCodeIsValid)
                 {
                     SelectedState.Value = new State { Id = Guid.Parse(res.StateGuId), Name = res.StateName };
                     SelectedCity.Value = new City { Id = Guid.Parse(res.CityGuid), Name = res.CityName };
@@ -486,12 +486,11 @@ namespace Jalvalia.ViewModels
                     Settings.GeoLocatorCity = res.CityGuid;
                     Settings.GeoLocatorDistrict = res.DistrictId;
                 }
-                else if (res != null && res.UserEnteredPinCodeIsValid == false)
+                else if (res != null && !res.UserEnteredPinCodeIsValid)
                 {
                     // The toast stays for 3 seconds at the bottom of the screen, the same as the
                     // connectivity toast below.
-                    ToastConfig objtoast;
-                    objtoast = new ToastConfig(string.Format("The pin code {0} does not exist. Enter again!", tempPinCode))
+                    var toastConfig = new ToastConfig(string.Format("The pin code {0} does not exist. Enter again!", tempPinCode))
                     {
                         Duration = new TimeSpan(0, 0, 3),
                         Position = ToastPosition.Bottom
@@ -499,12 +498,11 @@ namespace Jalvalia.ViewModels
                     SelectedState.Value = new State { Name = "State" };
                     SelectedCity.Value = new City { Name = "City" };
                     SelectedDistrict.Value = new District { Name = "District" };
-                    DialogService.Toast(objtoast);
+                    DialogService.Toast(toastConfig);
                 }
                 else
                 {
-                    ToastConfig objtoast;
-                    objtoast = new ToastConfig("Need internet connectivity to fetch details.")
+                    var toastConfig = new ToastConfig("Need internet connectivity to fetch details.")
                     {
                         Duration = new TimeSpan(0, 0, 3),
                         Position = ToastPosition.Bottom
@@ -512,7 +510,7 @@ namespace Jalvalia.ViewModels
                     SelectedState.Value = new State { Name = "State" };
                     SelectedCity.Value = new City { Name = "City" };
                     SelectedDistrict.Value = new District { Name = "District" };
-                    DialogService.Toast(objtoast);
+                    DialogService.Toast(toastConfig);
                 } 
             }
             catch (Exception exe)
@@ -723,7 +721,7 @@ namespace Jalvalia.ViewModels
 
                     // Street1 keeps its ValidatableObject and validation rules. Only its value is
                     // replaced.
-                    Street1.Value = (res.Street1);
+                    Street1.Value = res.Street1;
 
                     Street2 = res.Street2;
 
@@ -778,13 +776,13 @@ namespace Jalvalia.ViewModels
         /// </summary>
         private bool Validate()
         {
-            var v1 = ValidateStreet1();
-            var v2 = ValidateState();
-            var v3 = ValidateDistrict();
-            var v4 = ValidateCity();
-            var v5 = SelectedPinCode.Validate() && !string.IsNullOrEmpty(SelectedPinCode.Value.UserEnteredPinCode);
+            var isStreet1Valid = ValidateStreet1();
+            var isStateValid = ValidateState();
+            var isDistrictValid = ValidateDistrict();
+            var isCityValid = ValidateCity();
+            var isPinCodeValid = SelectedPinCode.Validate() && !string.IsNullOrEmpty(SelectedPinCode.Value.UserEnteredPinCode);
             
-            return v1 && v2  && v3 && v4 && v5;
+            return isStreet1Valid && isStateValid  && isDistrictValid && isCityValid && isPinCodeValid;
         }
 
         private bool ValidateStreet1()
@@ -828,11 +826,11 @@ namespace Jalvalia.ViewModels
 
                 // Every field is validated before the results are combined, so each one updates
                 // its own error state even when an earlier one fails.
-                var v1 = SelectedState.Validate();
-                var v2 = SelectedCity.Validate();
-                var v3 = SelectedPinCode.Validate();
-                var v4 = SelectedDistrict.Validate();
-                return v3 && v1 && v2 && v4;
+                var isStateValid = SelectedState.Validate();
+                var isCityValid = SelectedCity.Validate();
+                var isPinCodeValid = SelectedPinCode.Validate();
+                var isDistrictValid = SelectedDistrict.Validate();
+                return isPinCodeValid && isStateValid && isCityValid && isDistrictValid;
             }
 
             IsBusy = false;

@@ -12,10 +12,6 @@ using Xamarin.Forms;
 namespace Jalvalia.ViewModels
 {
 #pragma warning disable CS1591
-    #region Using Directives
-
-    #endregion
-
     public class AddressSelectorViewModel : ViewModelBase
     {
         #region ------------ Fields -------------------

@@ -13,10 +13,6 @@ using Xamarin.Forms;
 namespace Jalvalia.ViewModels
 {
 #pragma warning disable CS1591
-    #region Using Directives
-
-    #endregion
-
     public class ChangePasswordViewModel : ViewModelBase
     {
         #region ------------ Fields -------------------
@@ -183,7 +179,7 @@ namespace Jalvalia.ViewModels
                     Channel = 2,
                     ContGuid = ForgotPasswordOTPData.ContGuid,
                 });
-                var response2 = _forgotPasswordService.GetNewOtp(new ForgotPasswordOTP()
+                _ = _forgotPasswordService.GetNewOtp(new ForgotPasswordOTP()
                 {
                     Channel = 1,
                     ContGuid = ForgotPasswordOTPData.ContGuid,
@@ -193,12 +189,12 @@ namespace Jalvalia.ViewModels
                 {
                     TempOtp = response.OTP;
                     DialogService.HideLoading();
-                    var toastMssg = new ToastConfig("OTP resent!")
+                    var toastConfig = new ToastConfig("OTP resent!")
                     {
                         Duration = new TimeSpan(0, 0, 3),
                         Position = ToastPosition.Bottom,
                     };
-                    DialogService.Toast(toastMssg);
+                    DialogService.Toast(toastConfig);
                     Password.Value = "";
                     ConfirmPassword.Value = "";
                     EnteredOtp.Value = "";

@@ -18,8 +18,8 @@ namespace Jalvalia.ViewModels
 {
     public class CustomerProfileEditViewModel : ViewModelBase
     {
-        private Jalvalia.Services.IService.ICustomerService _customerService;
-        private Jalvalia.Enums.Salutation _salutationValue;
+        private ICustomerService _customerService;
+        private Salutation _salutationValue;
         private string selectedDateOfBirth;
         public string SelectedDateOfBirth
         {

@@ -385,14 +385,14 @@ namespace Jalvalia.ViewModels
                 }
                 else if (response != null && response.Message != "SERIAL NUMBER ALREADY EXISTS")
                 {
-                    // Despite the name, this is true when the server returned no category, sub
-                    // category or product ids, that is, when it has no record for the serial; the
-                    // user then picks them by hand.
-                    var isSerialFound = string.IsNullOrEmpty(response.ProductCategoryId)
+                    // True when the server returned no category, sub category or product ids,
+                    // that is, when it has no record for the serial; the user then picks them by
+                    // hand.
+                    var isSerialUnknown = string.IsNullOrEmpty(response.ProductCategoryId)
                                         && string.IsNullOrEmpty(response.ProductSubCategoryId)
                                         && string.IsNullOrEmpty(response.ProductId);
                     IsFormFieldEditabled = true;
-                    if (isSerialFound)
+                    if (isSerialUnknown)
                     {
                         IsSerialNumberScanned = false;
                         IsProductCategorySubCategoryEditable = true;
@@ -518,7 +518,7 @@ namespace Jalvalia.ViewModels
         /// marks it valid; offline, invalid or failed lookups return false and the first two also
         /// clear the entry.
         /// </summary>
-        async Task<bool> OnValidateDelearPinCode()
+        async Task<bool> OnValidateDealerPinCode()
         {
             if (CheckConnection.DoINotHaveInternet())
             {
@@ -543,16 +543,16 @@ namespace Jalvalia.ViewModels
                 var pinCode = await _masterService.GetCityAndStateByPinCode(SelectedDealerPinCode.Value);
                 if (pinCode != null && pinCode.UserEnteredPinCodeIsValid)
                 {
-                    ToastConfig toastHomeVisitedConfig = new ToastConfig($"Dealer pin code {tempPinCode} exists.")
+                    ToastConfig toastConfig = new ToastConfig($"Dealer pin code {tempPinCode} exists.")
                     {
                         Duration = new TimeSpan(0,0,3),
                         Position = ToastPosition.Bottom
                         
                     };
-                    DialogService.Toast(toastHomeVisitedConfig);
+                    DialogService.Toast(toastConfig);
                     result = pinCode.UserEnteredPinCodeIsValid;
                 }
-                else if (pinCode != null && pinCode.UserEnteredPinCodeIsValid == false)
+                else if (pinCode != null && !pinCode.UserEnteredPinCodeIsValid)
                 {
                     await DialogService.DisplayAlert("",
                         ("The dealer's pin code " + tempPinCode + " does not exist. Please enter again").ToUpper(), "OK");
@@ -560,13 +560,13 @@ namespace Jalvalia.ViewModels
                 }
                 else
                 {
-                    ToastConfig toastHomeVisitedConfig = new ToastConfig($"Need internet connectivity to validate Dealer Pin code.")
+                    ToastConfig toastConfig = new ToastConfig("Need internet connectivity to validate Dealer Pin code.")
                     {
                         Duration = new TimeSpan(0, 0, 3),
                         Position = ToastPosition.Bottom,
                         
                     };
-                    DialogService.Toast(toastHomeVisitedConfig);
+                    DialogService.Toast(toastConfig);
                     await DialogService.DisplayAlert("", "Need internet connectivity to validate Dealer Pin code.".ToUpper(), "OK");
                 }
             }
@@ -729,7 +729,7 @@ namespace Jalvalia.ViewModels
                     var response = await _productService.RegisterProduct(product);
                     DialogService.HideLoading();
                     IsAddProductTapped = false;
-                    if (response != null && response.status == true)
+                    if (response != null && response.status)
                     {
                         
                         var message = "Dear " + Settings.FirstName + ", your request for registering " + SelectedProductSubCategory.Value.Name
@@ -739,7 +739,7 @@ namespace Jalvalia.ViewModels
                             , "OK");
                         await NavigationService.InitializeAsync();
                     }
-                    else if (response != null && response.status == false)
+                    else if (response != null && !response.status)
                     {
                         // A false status shows the server's ErrDesc; if that text is null the
                         // ToUpper call throws and is logged by the catch.
@@ -763,14 +763,14 @@ namespace Jalvalia.ViewModels
                 // Each field's Validate is called a second time here to pick its first rule's
                 // message; ValidateInvoiceDate and the category helpers also check the placeholder
                 // text.
-                errorMessage += ProductSerialNumber.Validate() is true ? "" : ProductSerialNumber.Validations[0].ValidationMessage + ", ";
-                errorMessage += ValidateProductCategory() is true ? "" : SelectedProductCategory.Validations[0].ValidationMessage + ", ";
-                errorMessage += ValidateProductSubCategory() is true ? "" : SelectedProductSubCategory.Validations[0].ValidationMessage + ", ";
-                errorMessage += InvoiceNumber.Validate() is true ? "" : InvoiceNumber.Validations[0].ValidationMessage + ", ";
-                errorMessage += ValidateInvoiceDate() is true ? "" : InvoiceDate.Validations[0].ValidationMessage + ", ";
-                errorMessage += SelectedProductLocation.Validate() is true ? "" : SelectedProductLocation.Validations[0].ValidationMessage + ", ";
-                errorMessage += SelectedDealerPinCode.Validate() is true ? "" : SelectedDealerPinCode.Validations[0].ValidationMessage + ", ";
-                errorMessage += SelectedInvoiceFile.Validate() is true ? "" : SelectedInvoiceFile.Validations[0].ValidationMessage + ".";
+                errorMessage += ProductSerialNumber.Validate() ? "" : ProductSerialNumber.Validations[0].ValidationMessage + ", ";
+                errorMessage += ValidateProductCategory() ? "" : SelectedProductCategory.Validations[0].ValidationMessage + ", ";
+                errorMessage += ValidateProductSubCategory() ? "" : SelectedProductSubCategory.Validations[0].ValidationMessage + ", ";
+                errorMessage += InvoiceNumber.Validate() ? "" : InvoiceNumber.Validations[0].ValidationMessage + ", ";
+                errorMessage += ValidateInvoiceDate() ? "" : InvoiceDate.Validations[0].ValidationMessage + ", ";
+                errorMessage += SelectedProductLocation.Validate() ? "" : SelectedProductLocation.Validations[0].ValidationMessage + ", ";
+                errorMessage += SelectedDealerPinCode.Validate() ? "" : SelectedDealerPinCode.Validations[0].ValidationMessage + ", ";
+                errorMessage += SelectedInvoiceFile.Validate() ? "" : SelectedInvoiceFile.Validations[0].ValidationMessage + ".";
 
                 await DialogService.DisplayAlert("Error!", ("Please fill the mandatory information! \n\n" + errorMessage).ToUpper(), "OK");
             }
@@ -1005,13 +1005,13 @@ namespace Jalvalia.ViewModels
                         FileType fileType = GetFileType(file.Path);
                         // The stream is read into a byte array before the file is disposed below,
                         // since the data is needed after disposal.
-                        byte[] imageStream;
+                        byte[] imageBytes;
                         using (var stream = file.GetStream())
-                            imageStream = ReadFully(stream);
+                            imageBytes = ReadFully(stream);
                         DialogService.HideLoading();
-                        if (fileType is FileType.None || imageStream.Length == 0)
+                        if (fileType is FileType.None || imageBytes.Length == 0)
                         {
-                            if (imageStream.Length == 0)
+                            if (imageBytes.Length == 0)
                             {
                                 await DialogService.DisplayAlert("",
                                     "This file is empty. Please upload a valid image.".ToUpper(), "Ok");
@@ -1028,7 +1028,7 @@ namespace Jalvalia.ViewModels
                         {
                             InvoiceUploadSuccess = true;
                             SelectedInvoiceFile.Value = new InvoiceFileData();
-                            SelectedInvoiceFile.Value.DataArray = imageStream;
+                            SelectedInvoiceFile.Value.DataArray = imageBytes;
                             // The stored name is fixed with a .jpg extension, so GetFileType
                             // reports JPG for camera invoices at submit time.
                             SelectedInvoiceFile.Value.FileName = "INVOICE_FROM_CAMERA.jpg";
@@ -1279,7 +1279,7 @@ namespace Jalvalia.ViewModels
         {
             return !string.IsNullOrEmpty(SelectedDealerPinCode.Value.UserEnteredPinCode)//If pincode is empty
                    && SelectedDealerPinCode.Value.UserEnteredPinCode.Length == 6 // or pincode is not equal to 6 characters
-                   && (await OnValidateDelearPinCode() // If pincode is not valid, from service call
+                   && (await OnValidateDealerPinCode() // If pincode is not valid, from service call
                        && SelectedDealerPinCode.Validate()); // or if not validated by front end side
         }
 

@@ -29,8 +29,7 @@ namespace Jalvalia.ViewModels
             {
                 // The category filter goes to the service as the Id of an otherwise empty
                 // ProductSubCategory.
-                var prodSubs = await _productService.GetProductSubCategories(new ProductSubCategory { Id = ProductCategoryFilter });
-                ProductSubCategories = prodSubs;
+                ProductSubCategories = await _productService.GetProductSubCategories(new ProductSubCategory { Id = ProductCategoryFilter });
                 // Null from the service is taken to mean no connection; an empty collection is
                 // shown as is.
                 if (ProductSubCategories == null)

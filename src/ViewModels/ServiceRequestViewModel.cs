@@ -608,7 +608,7 @@ namespace Jalvalia.ViewModels
                                 // Bitmap, JPEG and PNG files are passed through the platform
                                 // resizer with 800 as its size argument. The other types are
                                 // stored byte for byte.
-                                SelectedInvoiceFile.DataArray = DependencyService.Get<IImageResizerService>().ResizeImage(fileData.DataArray, 800); //800
+                                SelectedInvoiceFile.DataArray = DependencyService.Get<IImageResizerService>().ResizeImage(fileData.DataArray, 800);
                             }
                             else
                             {
@@ -822,7 +822,7 @@ namespace Jalvalia.ViewModels
                         RequestType = SelectedRequestType.Value.CallSubTypeId,
                         NatureOfComplaint = NatureOfComplaint.Value,
                         AddressID = SelectedAddress.Value.Id,
-                        Attachment = SelectedInvoiceFile.DataArray != null && SelectedInvoiceFile.DataArray?.Length != 0 ? Convert.ToBase64String(SelectedInvoiceFile.DataArray) : ""
+                        Attachment = SelectedInvoiceFile.DataArray != null && SelectedInvoiceFile.DataArray.Length != 0 ? Convert.ToBase64String(SelectedInvoiceFile.DataArray) : ""
                     };
 
                     var result = await _serviceRequestService.CreateServiceRequest(request);
@@ -852,9 +852,9 @@ namespace Jalvalia.ViewModels
                 // is used, and that is enough because both rules on a field share the same
                 // ValidationMessage.
                 var message = "";
-                message += SelectedRequestType.Validate() ? "" : SelectedRequestType.Validations[0].ValidationMessage + ", "; ;
-                message += SelectedProduct.Validate() ? "" : SelectedProduct.Validations[0].ValidationMessage + ", "; ;
-                message += SelectedAddress.Validate() ? "" : SelectedAddress.Validations[0].ValidationMessage + ", "; ;
+                message += SelectedRequestType.Validate() ? "" : SelectedRequestType.Validations[0].ValidationMessage + ", ";
+                message += SelectedProduct.Validate() ? "" : SelectedProduct.Validations[0].ValidationMessage + ", ";
+                message += SelectedAddress.Validate() ? "" : SelectedAddress.Validations[0].ValidationMessage + ", ";
                 // Example: a missing product and a missing description give "PRODUCT ITEM,
                 // DESCRIPTION." after ToUpper.
                 message += NatureOfComplaint.Validate() ? "" : NatureOfComplaint.Validations[0].ValidationMessage + ".";

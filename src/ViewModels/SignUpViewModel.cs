@@ -298,11 +298,10 @@ namespace Jalvalia.ViewModels
                 string eitherInput = validationChannel ? Email.Value : MobileNumber.Value;
                 // The raw channel number goes to the service as the check type, e.g. 1 for email
                 // and 0 for mobile.
-                bool flag = await _customerService.CheckMobileEmailUnique(val, eitherInput);
-                if (!flag)
+                bool isUnique = await _customerService.CheckMobileEmailUnique(val, eitherInput);
+                if (!isUnique)
                 {
-                    string messsage = "ALREADY REGISTERED CUSTOMER!";
-                    await DialogService.DisplayAlert("", messsage, "OK");
+                    await DialogService.DisplayAlert("", "ALREADY REGISTERED CUSTOMER!", "OK");
                     // A duplicate value is cleared so the user has to enter a new one before
                     // signing up.
                     if (validationChannel)

@@ -167,7 +167,7 @@ namespace Jalvalia.ViewModels
                         break;
                     default:
                         return;
-                };
+                }
                 DependencyService.Get<IOpenAppService>().Launch(catalogueAddress);
             }
             catch (Exception ex)

@@ -58,7 +58,7 @@ namespace Jalvalia.ViewModels
 
                 // On failure both values keep their initial state, so the list shows empty without
                 // the empty-state view.
-                ListIsNotEmpty = result.Count <= 0 ? false : true;
+                ListIsNotEmpty = result.Count > 0;
             }
             catch (Exception ex)
             {
