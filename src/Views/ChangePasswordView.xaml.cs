@@ -66,7 +66,7 @@ namespace Jalvalia.Views
 
         void PasswordSetup()
         {
-            this.Password.Unfocused += new EventHandler<FocusEventArgs>((sender, e) =>
+            this.Password.Unfocused += (sender, e) =>
             {
                 const string pattern = @"^(?=.*[A-Za-z])(?=.*\d)[A-Za-z\d]{8,}$";
                 if (!System.Text.RegularExpressions.Regex.IsMatch(Password.Text ?? "",pattern) )
@@ -81,15 +81,15 @@ namespace Jalvalia.Views
                     });
 
                 }
-            });
-            this.Password.Completed += new EventHandler((sender, e) => {
+            };
+            this.Password.Completed += (sender, e) => {
                 const string pattern = @"^(?=.*[A-Za-z])(?=.*\d)[A-Za-z\d]{8,}$";
                 if (System.Text.RegularExpressions.Regex.IsMatch(Password.Text ?? "", pattern))
                 {
                     ConfirmPassword.Focus();
                 }
                
-            });
+            };
         }
 
         public ChangePasswordView(string tempOtp)

@@ -32,7 +32,7 @@ namespace Jalvalia.Views
                 {
                     // Matching is a case-insensitive prefix test on Name, so "ber" matches
                     // "Berlin" but not "Alberta".
-                    SelectCityListView.ItemsSource = model.Cities.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectCityListView.ItemsSource = model.Cities.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -63,7 +63,7 @@ namespace Jalvalia.Views
                 var model = BindingContext as CitySelectorViewModel;
                 if (model.Cities != null && model.Cities.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
                 {
-                    SelectCityListView.ItemsSource = model.Cities.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectCityListView.ItemsSource = model.Cities.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -78,7 +78,7 @@ namespace Jalvalia.Views
             var model = BindingContext as CitySelectorViewModel;
             if (model.Cities != null && model.Cities.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
             {
-                SelectCityListView.ItemsSource = model.Cities.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                SelectCityListView.ItemsSource = model.Cities.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
             }
             else
             {

@@ -40,7 +40,7 @@ namespace Jalvalia.Views
                     // Matches on name prefix without regard to case, using the invariant culture.
                     // For example, "ha" matches "Harlow" but not "Oldham". Setting ItemsSource
                     // here replaces the Districts binding with a new list.
-                    SelectDistrictListView.ItemsSource = vm.Districts.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectDistrictListView.ItemsSource = vm.Districts.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -70,7 +70,7 @@ namespace Jalvalia.Views
 
                 if (vm.Districts != null && vm.Districts.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
                 {
-                    SelectDistrictListView.ItemsSource = vm.Districts.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectDistrictListView.ItemsSource = vm.Districts.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -89,7 +89,7 @@ namespace Jalvalia.Views
 
             if (vm.Districts != null && vm.Districts.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
             {
-                SelectDistrictListView.ItemsSource = vm.Districts.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                SelectDistrictListView.ItemsSource = vm.Districts.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
             }
             else
             {

@@ -1,8 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace Jalvalia.Views {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class GeoLocatorTemplateView : global::Xamarin.Forms.ContentView {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class GeoLocatorTemplateView : ContentView {
         
         public GeoLocatorTemplateView() {
             // Loads the compiled XAML; elements and bindings exist only after this.

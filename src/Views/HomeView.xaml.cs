@@ -76,7 +76,7 @@ namespace Jalvalia.Views
             Device.BeginInvokeOnMainThread(async () =>
             {
                 answer = await DisplayAlert("", "Do you really want to exit?".ToUpper(), "Yes", "No");
-                if (answer == true)
+                if (answer)
                 {
                     DependencyService.Get<IAndroidMethodsService>().CloseApp();
                 }

@@ -38,32 +38,31 @@ namespace Jalvalia.Views
 
             if (item.Title == "Logout")
             {
-                Page p = new HomeView();
-                page = new CustomNavigationView(p);
+                page = new CustomNavigationView(new HomeView());
             }
             else if (item.TargetType == typeof(ServiceRequestView))
             {
                 // The option strings must match the comparisons below exactly, tab and bullet
                 // included, or no branch is taken.
-                string[] servicePeriodArray = { "\t• New Request", "\t• New Request for Registered Products", "\t• Service Request History" };
+                string[] serviceRequestOptions = { "\t• New Request", "\t• New Request for Registered Products", "\t• Service Request History" };
                 // Dismissing the sheet returns a value matching none of the options and falls
                 // through to the "Cancel" title.
-                string txt = await DisplayActionSheet("Please select any one", "", null, servicePeriodArray);
-                if (txt == "\t• New Request")
+                string choice = await DisplayActionSheet("Please select any one", "", null, serviceRequestOptions);
+                if (choice == "\t• New Request")
                 {
                     pageType = typeof(InstallationDemoRequestView);
                     // These branches rewrite the shared menu item's Title and NoInternetAlertMsg,
                     // so the values carry over to later selections of the same entry.
                     item.Title = "Installation/Demo Request";
-                        item.NoInternetAlertMsg = "Need internet connectivity to create new service request!";
+                    item.NoInternetAlertMsg = "Need internet connectivity to create new service request!";
                 }
-                else if (txt == "\t• New Request for Registered Products")
+                else if (choice == "\t• New Request for Registered Products")
                 {
                     pageType = typeof(MyProductsView);
                     item.Title = "My Registered Products";
                     item.NoInternetAlertMsg = "Need internet connectivity to create new request for registered products!";
                 }
-                else if (txt == "\t• Service Request History")
+                else if (choice == "\t• Service Request History")
                 {
                     pageType = typeof(ServiceRequestHistoryView);
                     item.Title = "Service Request History";
@@ -75,9 +74,9 @@ namespace Jalvalia.Views
                     item.Title = "Cancel";
                 }
             }
-                        else
-                        {
-                                pageType = item.TargetType;
+            else
+            {
+                pageType = item.TargetType;
             }
             // Branch order matters: the logout check by title must fail in every earlier branch so
             // only the final else handles logout.
@@ -105,7 +104,7 @@ namespace Jalvalia.Views
             }
             else if (item.Title != "Logout" && item.TargetType != typeof(ServiceRequestView))
             {
-                var shouldShowComingSoon = await CheckIfFeatureIsMaking(item.TargetType);
+                var shouldShowComingSoon = await CheckIfFeatureIsComingSoon(item.TargetType);
 
                 if (shouldShowComingSoon)
                 {
@@ -190,7 +189,7 @@ namespace Jalvalia.Views
             }
         }
 
-        private async System.Threading.Tasks.Task<bool> CheckIfFeatureIsMaking(Type targetType)
+        private async System.Threading.Tasks.Task<bool> CheckIfFeatureIsComingSoon(Type targetType)
         {
             return false;
         }

@@ -29,7 +29,7 @@ namespace Jalvalia.Views
             MessagingCenter.Subscribe<object, string>(this, "NOTIFICATION_RECEIVED", (s, e) => {
 
                 // App is running and notification is received ,handle it here.
-                Xamarin.Forms.DependencyService.Get<IToolbarItemBadgeService>().SetBadge(
+                DependencyService.Get<IToolbarItemBadgeService>().SetBadge(
                 this,
                 ToolbarItems.First(),
                 string.Format("{0}", Settings.NotificationUnredCount),
@@ -43,7 +43,7 @@ namespace Jalvalia.Views
             base.OnAppearing();
             // Refreshes the badge on each appearance, because notifications received while the
             // page was hidden only changed the stored count.
-            Xamarin.Forms.DependencyService.Get<IToolbarItemBadgeService>().SetBadge(
+            DependencyService.Get<IToolbarItemBadgeService>().SetBadge(
            this,
            ToolbarItems.First(),
            string.Format("{0}", Settings.NotificationUnredCount),
@@ -59,19 +59,19 @@ namespace Jalvalia.Views
             vm.CreateNewServiceRequestCommand.Execute(null);
         }
 
-        void Header_Clicked(System.Object sender, System.EventArgs e)
+        void Header_Clicked(object sender, EventArgs e)
         {
             MyProductsViewModel vm = BindingContext as MyProductsViewModel;
-            if (sender is global::Xamarin.Forms.Button button)
+            if (sender is Button button)
             {
                 vm.GroupExpandCollapseCommand.Execute((ListGroupType)button.CommandParameter);
             }
 
-            if (sender is global::Xamarin.Forms.Label label)
+            if (sender is Label label)
             {
                 // A tapped label has no CommandParameter of its own, so the group is read from the
                 // state button in the same header.
-                var stateButton = label.FindByName<global::Xamarin.Forms.Button>("stateButton");
+                var stateButton = label.FindByName<Button>("stateButton");
                 vm.GroupExpandCollapseCommand.Execute((ListGroupType)stateButton.CommandParameter);
             }
         }
@@ -82,11 +82,11 @@ namespace Jalvalia.Views
             // and the override returns without waiting for it.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                var Reply = await DisplayAlert("", "DO YOU REALLY WANT TO EXIT?", "YES", "NO");
+                var reply = await DisplayAlert("", "DO YOU REALLY WANT TO EXIT?", "YES", "NO");
 
-                if (Reply)
+                if (reply)
                 {
-                    await ((Application.Current.MainPage as MainView).Detail as Jalvalia.Views.CustomNavigationView).PopAsync();
+                    await ((Application.Current.MainPage as MainView).Detail as CustomNavigationView).PopAsync();
                 }
             });
             // Returning true stops the default back navigation at once; the page is popped only if

@@ -40,7 +40,7 @@ namespace Jalvalia.Views
                     // not "CAB". Assigning ItemsSource here replaces the XAML binding to PinCodes,
                     // so later changes to PinCodes show up only through this handler or
                     // FILTER_ON_LOAD.
-                    SelectPinCodeListView.ItemsSource = viewModel.PinCodes.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectPinCodeListView.ItemsSource = viewModel.PinCodes.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -70,7 +70,7 @@ namespace Jalvalia.Views
                 var viewModel = this.BindingContext as PinCodeSelectorViewModel;
                 if (viewModel.PinCodes != null && viewModel.PinCodes.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
                 {
-                    SelectPinCodeListView.ItemsSource = viewModel.PinCodes.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectPinCodeListView.ItemsSource = viewModel.PinCodes.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -85,7 +85,7 @@ namespace Jalvalia.Views
             var viewModel = this.BindingContext as PinCodeSelectorViewModel;
             if (viewModel.PinCodes != null && viewModel.PinCodes.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
             {
-                SelectPinCodeListView.ItemsSource = viewModel.PinCodes.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                SelectPinCodeListView.ItemsSource = viewModel.PinCodes.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
             }
             else
             {

@@ -29,21 +29,21 @@ namespace Jalvalia.Views
             // filters the new list.
             MessagingCenter.Subscribe<object>(this, "FILTER_ON_LOAD", (s) =>
             {
-                var bO = (BindingContext as ViewModels.ProductCategoriesViewModel);
+                var viewModel = (BindingContext as ViewModels.ProductCategoriesViewModel);
 
-                if (bO.ProductCategories != null && bO.ProductCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
+                if (viewModel.ProductCategories != null && viewModel.ProductCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
                 {
                     // Case-insensitive prefix match, so "ba" keeps "Bakery" but not "Kebab".
                     // ToList copies the matches and replaces the bound list; later changes to
                     // ProductCategories do not show until the text changes again.
-                    SelectionProductCategorySubCategoryListView.ItemsSource = bO.ProductCategories
-                      .Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant()))
+                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductCategories
+                      .Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant()))
                       .ToList();
                 }
                 else
                 {
                     // An empty search box, or no categories yet, shows the full bound list again.
-                    SelectionProductCategorySubCategoryListView.ItemsSource = bO.ProductCategories;
+                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductCategories;
                 }
             });
         }
@@ -64,17 +64,17 @@ namespace Jalvalia.Views
             });
             MessagingCenter.Subscribe<object>(this, "FILTER_ON_LOAD", (s) =>
             {
-                var bO = (BindingContext as ViewModels.ProductCategoriesViewModel);
+                var viewModel = (BindingContext as ViewModels.ProductCategoriesViewModel);
 
-                if (bO.ProductCategories != null && bO.ProductCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
+                if (viewModel.ProductCategories != null && viewModel.ProductCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
                 {
-                    SelectionProductCategorySubCategoryListView.ItemsSource = bO.ProductCategories
-                      .Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant()))
+                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductCategories
+                      .Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant()))
                       .ToList();
                 }
                 else
                 {
-                    SelectionProductCategorySubCategoryListView.ItemsSource = bO.ProductCategories;
+                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductCategories;
                 }
             });
         }
@@ -82,29 +82,29 @@ namespace Jalvalia.Views
         
         void SearchBar_TextChanged(object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            var bO = (BindingContext as ViewModels.ProductCategoriesViewModel);
+            var viewModel = (BindingContext as ViewModels.ProductCategoriesViewModel);
 
             // BindingContext is set by ViewModelLocator; if it is not a
-            // ProductCategoriesViewModel, bO is null and this throws.
-            if (bO.ProductCategories != null && bO.ProductCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
+            // ProductCategoriesViewModel, viewModel is null and this throws.
+            if (viewModel.ProductCategories != null && viewModel.ProductCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
             {
-                SelectionProductCategorySubCategoryListView.ItemsSource = bO.ProductCategories
-                  .Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant()))
+                SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductCategories
+                  .Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant()))
                   .ToList();
             }
             else
             {
-                SelectionProductCategorySubCategoryListView.ItemsSource = bO.ProductCategories;
+                SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductCategories;
             }
         }
 
         void SelectionProductCategorySubCategoryListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var bO = (BindingContext as ViewModels.ProductCategoriesViewModel);
+            var viewModel = (BindingContext as ViewModels.ProductCategoriesViewModel);
             // Sends the view model's SelectedProductCategory, which the two-way SelectedItem
             // binding has set by now, under the topic given to the constructor; with the
             // parameterless constructor Subscriber stays null.
-            MessagingCenter.Send<ProductCategoriesView, ProductCategory>(this, Subscriber, bO.SelectedProductCategory);
+            MessagingCenter.Send<ProductCategoriesView, ProductCategory>(this, Subscriber, viewModel.SelectedProductCategory);
             // Pops after sending, so the opener gets the category while this page is still on the
             // stack.
             this.Navigation.PopAsync();

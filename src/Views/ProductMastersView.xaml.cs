@@ -53,7 +53,7 @@ namespace Jalvalia.Views
             var viewModel = BindingContext as ProductMastersViewModel;
             // The search rebinds ItemsSource to a filtered copy, replacing the XAML binding to
             // ProductMasters; matching is a case-insensitive prefix match on Name.
-            SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductMasters.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+            SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductMasters.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
         }
 
         private void SelectionProductCategorySubCategoryListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -34,7 +34,7 @@ namespace Jalvalia.Views
             // depend on the chosen category.
             MessagingCenter.Subscribe<ProductCategoriesView, Models.ProductCategory>(this, Constants.PRR_SELECT_CAT, (sender, args) => {
                 vm.SelectedProductCategory.Value = args;
-                vm.SelectedProductSubCategory.Value = new Jalvalia.Models.ProductSubCategory { Name = "Product Sub Category*" };
+                vm.SelectedProductSubCategory.Value = new Models.ProductSubCategory { Name = "Product Sub Category*" };
                 vm.SelectedProductMaster.Value = new Models.ProductMaster { Name = "Product Code*" };
             });
 

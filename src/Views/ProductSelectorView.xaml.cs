@@ -45,7 +45,7 @@ namespace Jalvalia.Views
             // Matching is a case-insensitive prefix on ProductSubCategory, so "sh" keeps "Shoes"
             // but not "Dishes". Setting ItemsSource here replaces the XAML binding to Products for
             // the rest of the page's life.
-            SelectProductListView.ItemsSource = vm.Products.Where(x => x.ProductSubCategory.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+            SelectProductListView.ItemsSource = vm.Products.Where(x => x.ProductSubCategory.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
 
         }
 

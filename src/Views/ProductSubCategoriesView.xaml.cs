@@ -33,7 +33,7 @@ namespace Jalvalia.Views
                 // Only an empty or cleared search box shows the full list. Matching is a
                 // case-insensitive name prefix, so "sh" matches "Shoes" but not "Brushes".
                 if (viewModel.ProductSubCategories != null && viewModel.ProductSubCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
-                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 else
                     SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories;
             });
@@ -62,7 +62,7 @@ namespace Jalvalia.Views
             {
                 var viewModel = BindingContext as ProductSubCategoriesViewModel;
                 if (viewModel.ProductSubCategories != null && viewModel.ProductSubCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
-                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 else
                     SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories;
             });
@@ -84,17 +84,17 @@ namespace Jalvalia.Views
             // Replacing ItemsSource here detaches the XAML ProductSubCategories binding; the
             // FILTER_ON_LOAD handler sets it again after each load.
             if (viewModel.ProductSubCategories != null && viewModel.ProductSubCategories.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
-                SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
             else
                 SelectionProductCategorySubCategoryListView.ItemsSource = viewModel.ProductSubCategories;
         }
 
         void SelectionProductCategorySubCategoryListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var productSubCategoryUpdated = BindingContext as ProductSubCategoriesViewModel;
+            var viewModel = BindingContext as ProductSubCategoriesViewModel;
             // The requesting page must subscribe with the same BroadcasterMessage key and sender
             // type ProductSubCategoriesView to receive the choice.
-            MessagingCenter.Send<ProductSubCategoriesView, ProductSubCategory>(this, FilterKey.BroadcasterMessage, productSubCategoryUpdated.SelectedProductSubcategory);
+            MessagingCenter.Send<ProductSubCategoriesView, ProductSubCategory>(this, FilterKey.BroadcasterMessage, viewModel.SelectedProductSubcategory);
             Navigation.PopAsync();
         }
     }

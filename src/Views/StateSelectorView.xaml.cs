@@ -37,7 +37,7 @@ namespace Jalvalia.Views
                 {
                     // Case-insensitive prefix match on Name; "ca" keeps "California" but not
                     // "North Carolina".
-                    SelectStateListView.ItemsSource = vm.States.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectStateListView.ItemsSource = vm.States.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -66,7 +66,7 @@ namespace Jalvalia.Views
                 var vm = (this.BindingContext as StateSelectorViewModel);
                 if (vm.States != null && vm.States.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
                 {
-                    SelectStateListView.ItemsSource = vm.States.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                    SelectStateListView.ItemsSource = vm.States.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
                 }
                 else
                 {
@@ -83,7 +83,7 @@ namespace Jalvalia.Views
             var vm = (this.BindingContext as StateSelectorViewModel);
             if (vm.States != null && vm.States.Count > 0 && !string.IsNullOrEmpty(searchBar.Text))
             {
-                SelectStateListView.ItemsSource = vm.States.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToString().ToUpperInvariant())).ToList();
+                SelectStateListView.ItemsSource = vm.States.Where(x => x.Name.ToUpperInvariant().StartsWith(searchBar.Text.ToUpperInvariant())).ToList();
             }
             else
             {

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Jalvalia.Helpers;
+using Jalvalia.Services.IService;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
@@ -15,18 +17,18 @@ namespace Jalvalia.Views {
         /// </summary>
         public WishlistView() {
             this.InitializeComponent();
-            Xamarin.Forms.MessagingCenter.Subscribe<object>(this, Jalvalia.Helpers.Constants.NO_INTERNET, (s) => {
+            MessagingCenter.Subscribe<object>(this, Constants.NO_INTERNET, (s) => {
                         // MessagingCenter may deliver on a background thread; DisplayAlert must
                         // run on the UI thread.
-                        Xamarin.Forms.Device.BeginInvokeOnMainThread(new System.Action(async () => {
+                        Device.BeginInvokeOnMainThread(async () => {
                             await DisplayAlert("Ops!", "No internet/weak connection available. Please ensure a proper connection.", "OK");
-                        }));
+                        });
                     });
-            Xamarin.Forms.MessagingCenter.Subscribe<object, string>(this, "NOTIFICATION_RECEIVED", (s, e) => {
-                        var current = Xamarin.Forms.DependencyService.Get<Jalvalia.Services.IService.IToolbarItemBadgeService>();
+            MessagingCenter.Subscribe<object, string>(this, "NOTIFICATION_RECEIVED", (s, e) => {
+                        var current = DependencyService.Get<IToolbarItemBadgeService>();
                         // First() assumes the XAML keeps the notifications button as the only or
                         // leading toolbar item; with none it throws.
-                        current.SetBadge(this, this.ToolbarItems.First(), string.Format("{0}", Jalvalia.Helpers.Settings.NotificationUnredCount), Xamarin.Forms.Color.White, Xamarin.Forms.Color.Black);
+                        current.SetBadge(this, this.ToolbarItems.First(), string.Format("{0}", Settings.NotificationUnredCount), Color.White, Color.Black);
                     });
         }
         
@@ -34,8 +36,8 @@ namespace Jalvalia.Views {
             base.OnAppearing();
             // Refreshes the badge on every appearance, since counts can change while the page is
             // hidden.
-            var current = Xamarin.Forms.DependencyService.Get<Jalvalia.Services.IService.IToolbarItemBadgeService>();
-            current.SetBadge(this, this.ToolbarItems.First(), string.Format("{0}", Jalvalia.Helpers.Settings.NotificationUnredCount), Xamarin.Forms.Color.White, Xamarin.Forms.Color.Black);
+            var current = DependencyService.Get<IToolbarItemBadgeService>();
+            current.SetBadge(this, this.ToolbarItems.First(), string.Format("{0}", Settings.NotificationUnredCount), Color.White, Color.Black);
         }
     }
 }
