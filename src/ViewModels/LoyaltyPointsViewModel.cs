@@ -13,7 +13,7 @@ namespace Jalvalia.ViewModels
     {
         public LoyaltyPointsViewModel(ILoyaltyPointService loyaltyPointService)
         {
-            LoyaltyPoints = loyaltyPointService.GetLoyaltyPointsAsync(Settings.CustomerId);
+            LoyaltyPoints = loyaltyPointService.GetLoyaltyPoints(Settings.CustomerId);
         }
 
         public LoyaltyPoints LoyaltyPoints { get; }

@@ -21,8 +21,8 @@ namespace Jalvalia.Services.IService
         Task<CustomerProfileUpdate> UpdateCustomerProfile(CustomerProfileUpdate customerProfile);
         Task<BuyOnlineRes> GetCustomerValidationToken(BuyOnlineReq customerDetails);
         Task<ObservableCollection<Notification>> GetNotifications(Notification notificationReq);
-        Task<OTPValidation> ValidateSignUpOtp(OTPValidation oTPValidationReq);
-        Task<CustomerFeedback> SendCustomerFeedback(CustomerFeedback oTPValidationReq);
+        Task<OTPValidation> ValidateSignUpOtp(OTPValidation otpValidationReq);
+        Task<CustomerFeedback> SendCustomerFeedback(CustomerFeedback custFeedbackReq);
         /// <summary>
         /// The int source tells the check which kind of value is being tested, mobile or email, and
         /// the result reports whether it is unique.

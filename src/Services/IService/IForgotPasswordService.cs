@@ -8,8 +8,8 @@ namespace Jalvalia.Services.IService
     /// </summary>
     public interface IForgotPasswordService
     {
-        Task<ForgotPasswordOTP> GetNewOtp(ForgotPasswordOTP UserName);
+        Task<ForgotPasswordOTP> GetNewOtp(ForgotPasswordOTP request);
         Task<ChangePassword> SetNewPassword(ChangePassword details);
-        Task<ForgotPassword> ValidateUserName(string UserName);
+        Task<ForgotPassword> ValidateUserName(string userName);
     }
 }

@@ -8,8 +8,8 @@ namespace Jalvalia.Services.IService
     public interface ILoyaltyPointService
     {
         /// <summary>
-        /// Synchronous despite its name, so it blocks the caller until it returns.
+        /// Synchronous, so it blocks the caller until it returns.
         /// </summary>
-        LoyaltyPoints GetLoyaltyPointsAsync(string authToken);
+        LoyaltyPoints GetLoyaltyPoints(string customerId);
     }
 }

@@ -9,7 +9,7 @@ namespace Jalvalia.Services.IService
     /// </summary>
     public interface IProductService
     {
-        Task<Product> RegisterProduct(Product ProductDetails);
+        Task<Product> RegisterProduct(Product productDetails);
         Task<ObservableCollection<ProductCategorySubCategory>> GetProductCategoriesSubCategories();
         Task<ObservableCollection<ExistingProducts>> GetCustomerProducts();
         Task<ObservableCollection<ProductCategory>> GetProductCategories();

@@ -60,7 +60,7 @@ namespace Jalvalia.Services.Service
 
 				// The body is parsed whatever the HTTP status code. An error page that is not JSON
 				// throws and ends in the catch as a null result.
-				profileDetailsResObject = JsonConvert.DeserializeObject<CustomerProfile>(responseString.ToString());
+				profileDetailsResObject = JsonConvert.DeserializeObject<CustomerProfile>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -97,7 +97,7 @@ namespace Jalvalia.Services.Service
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				var filteredResponse = JsonConvert.DeserializeObject<List<Wishlist>>(responseString.ToString());
+				var filteredResponse = JsonConvert.DeserializeObject<List<Wishlist>>(responseString);
 
 				foreach (Wishlist item in filteredResponse)
 				{
@@ -138,7 +138,7 @@ namespace Jalvalia.Services.Service
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				registerResObject = JsonConvert.DeserializeObject<Register>(responseString.ToString());
+				registerResObject = JsonConvert.DeserializeObject<Register>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -171,7 +171,7 @@ namespace Jalvalia.Services.Service
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				customerProfileResObject = JsonConvert.DeserializeObject<CustomerProfileUpdate>(responseString.ToString());
+				customerProfileResObject = JsonConvert.DeserializeObject<CustomerProfileUpdate>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -208,7 +208,7 @@ namespace Jalvalia.Services.Service
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				loginResObject = JsonConvert.DeserializeObject<Login>(responseString.ToString());
+				loginResObject = JsonConvert.DeserializeObject<Login>(responseString);
 
 			}
 			catch (Exception ex)
@@ -291,7 +291,7 @@ namespace Jalvalia.Services.Service
 
 				// Sorted newest first by QueryDate before being copied into the collection the
 				// caller binds to.
-				var notificationResponse = JsonConvert.DeserializeObject<List<Notification>>(responseString.ToString()).OrderByDescending(o => o.QueryDate).ToList();
+				var notificationResponse = JsonConvert.DeserializeObject<List<Notification>>(responseString).OrderByDescending(o => o.QueryDate).ToList();
 
 				foreach (Notification item in notificationResponse)
 				{
@@ -307,12 +307,12 @@ namespace Jalvalia.Services.Service
 			return notificationResList;
 		}
 
-		public async Task<OTPValidation> ValidateSignUpOtp(OTPValidation oTPValidationReq)
+		public async Task<OTPValidation> ValidateSignUpOtp(OTPValidation otpValidationReq)
 		{
 			var url = Constants.baseUri + "/consumerAppValidatedOTP";
 
-			OTPValidation oTPValidation = null;
-			var stringContent = new StringContent(JsonConvert.SerializeObject(oTPValidationReq), Encoding.UTF8, "application/json");
+			OTPValidation otpValidation = null;
+			var stringContent = new StringContent(JsonConvert.SerializeObject(otpValidationReq), Encoding.UTF8, "application/json");
 
 			try
 			{
@@ -322,13 +322,13 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
 
-                var oTPValidationHttpResponse = await Client.PostAsync(url, stringContent);
-				var responseContent = oTPValidationHttpResponse.Content;
+                var otpValidationHttpResponse = await Client.PostAsync(url, stringContent);
+				var responseContent = otpValidationHttpResponse.Content;
 
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				oTPValidation = JsonConvert.DeserializeObject<OTPValidation>(responseString.ToString());
+				otpValidation = JsonConvert.DeserializeObject<OTPValidation>(responseString);
 
 			}
 			catch (Exception ex)
@@ -336,7 +336,7 @@ namespace Jalvalia.Services.Service
 				logger.Error(ex.Source + "\n\n" + ex.Message + "\n" + ex.StackTrace + "\n=====================================================\n\n");
 			}
 
-			return oTPValidation;
+			return otpValidation;
 		}
 
 		/// <summary>
@@ -367,7 +367,7 @@ namespace Jalvalia.Services.Service
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				loginResObject = JsonConvert.DeserializeObject<Login>(responseString.ToString());
+				loginResObject = JsonConvert.DeserializeObject<Login>(responseString);
 
 			}
 			catch (Exception ex)
@@ -399,7 +399,7 @@ namespace Jalvalia.Services.Service
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				customerFeedbackRes = JsonConvert.DeserializeObject<CustomerFeedback>(responseString.ToString());
+				customerFeedbackRes = JsonConvert.DeserializeObject<CustomerFeedback>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -434,13 +434,13 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
 
-                var getResendResponse = await Client.PostAsync(url, stringContent);
-				var responseContent = getResendResponse.Content;
+                var httpResponse = await Client.PostAsync(url, stringContent);
+				var responseContent = httpResponse.Content;
 
 				// by calling .Result you are performing a synchronous call
 				var responseString = responseContent.ReadAsStringAsync().Result;
 
-				responseObject = JsonConvert.DeserializeObject<ValidateUser>(responseString.ToString());
+				responseObject = JsonConvert.DeserializeObject<ValidateUser>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -467,20 +467,19 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
 
-                var getResendResponse = await Client.PostAsync(url, stringContent);
-				var responseContent = getResendResponse.Content;
+                var httpResponse = await Client.PostAsync(url, stringContent);
+				var responseContent = httpResponse.Content;
 
 				// Unlike the calls above, the address calls await the read instead of using
 				// .Result.
 				var responseString = await responseContent.ReadAsStringAsync();
 
-				var filteredResponse = JsonConvert.DeserializeObject<List<Address>>(responseString.ToString());
+				var filteredResponse = JsonConvert.DeserializeObject<List<Address>>(responseString);
 
 				foreach (Address item in filteredResponse)
 				{
-					// The IsNullOrEmpty test is already covered by IsNullOrWhiteSpace. Only
-					// addresses with visible text are kept.
-					if (!String.IsNullOrWhiteSpace(item.FullAddress) && !String.IsNullOrEmpty(item.FullAddress))
+					// Only addresses with visible text are kept.
+					if (!String.IsNullOrWhiteSpace(item.FullAddress))
 					{
 						responseObject.Add(item);
 					}
@@ -509,12 +508,12 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
 
-                var getResendResponse = await Client.PostAsync(url, stringContent);
-				var responseContent = getResendResponse.Content;
+                var httpResponse = await Client.PostAsync(url, stringContent);
+				var responseContent = httpResponse.Content;
 
 				var responseString = await responseContent.ReadAsStringAsync();
 
-				responseObject = JsonConvert.DeserializeObject<AddAddressResponse>(responseString.ToString());
+				responseObject = JsonConvert.DeserializeObject<AddAddressResponse>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -539,12 +538,12 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
 
-                var getResendResponse = await Client.PostAsync(url, stringContent);
-				var responseContent = getResendResponse.Content;
+                var httpResponse = await Client.PostAsync(url, stringContent);
+				var responseContent = httpResponse.Content;
 
 				var responseString = await responseContent.ReadAsStringAsync();
 
-				responseObject = JsonConvert.DeserializeObject<UpdateAddressResponse>(responseString.ToString());
+				responseObject = JsonConvert.DeserializeObject<UpdateAddressResponse>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -569,12 +568,12 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
 
-                var getResendResponse = await Client.PostAsync(url, stringContent);
-				var responseContent = getResendResponse.Content;
+                var httpResponse = await Client.PostAsync(url, stringContent);
+				var responseContent = httpResponse.Content;
 
 				var responseString = await responseContent.ReadAsStringAsync();
 
-				responseObject = JsonConvert.DeserializeObject<AddressDetails>(responseString.ToString());
+				responseObject = JsonConvert.DeserializeObject<AddressDetails>(responseString);
 			}
 			catch (Exception ex)
 			{
@@ -599,12 +598,12 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
 
-                var getResendResponse = await Client.PostAsync(url, stringContent);
-				var responseContent = getResendResponse.Content;
+                var httpResponse = await Client.PostAsync(url, stringContent);
+				var responseContent = httpResponse.Content;
 
 				var responseString = await responseContent.ReadAsStringAsync();
 
-				responseObject = JsonConvert.DeserializeObject<DeleteAddressResponse>(responseString.ToString());
+				responseObject = JsonConvert.DeserializeObject<DeleteAddressResponse>(responseString);
 			}
 			catch (Exception ex)
 			{

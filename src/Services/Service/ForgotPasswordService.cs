@@ -60,7 +60,7 @@ namespace Jalvalia.Services.Service
                 // deserialized, and an error body that does not fit the model either throws into
                 // the catch or yields a partly filled object.
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<ForgotPasswordOTP>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<ForgotPasswordOTP>(res);
             }
             catch (Exception e)
             {
@@ -90,7 +90,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.PostAsync(url, content);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<ChangePassword>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<ChangePassword>(res);
             }
             catch (Exception e)
             {
@@ -105,13 +105,10 @@ namespace Jalvalia.Services.Service
         /// Only the user name is sent; the returned ForgotPassword is null on no internet or any
         /// failure.
         /// </summary>
-        public async Task<ForgotPassword> ValidateUserName(string UserName)
+        public async Task<ForgotPassword> ValidateUserName(string userName)
         {
             var url = Constants.baseUri + "/consumerAppForgotPassword";
-            var details = new ForgotPassword();
-            {
-                details.UName = UserName;
-            }
+            var details = new ForgotPassword { UName = userName };
             ForgotPassword responseData = null;
             var content = new StringContent(JsonConvert.SerializeObject(details), Encoding.UTF8, "application/json");
             try
@@ -124,7 +121,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.PostAsync(url, content);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<ForgotPassword>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<ForgotPassword>(res);
             }
             catch (Exception e)
             {

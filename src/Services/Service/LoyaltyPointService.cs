@@ -21,10 +21,10 @@ namespace Jalvalia.Services.Service
         #region MethodImplementations
 
         /// <summary>
-        /// Despite the Async suffix this is synchronous, ignores authToken and always returns the
-        /// same shared instance, so changes a caller makes to it are seen by later callers.
+        /// Synchronous; ignores the customer id and always returns the same shared instance, so
+        /// changes a caller makes to it are seen by later callers.
         /// </summary>
-        public LoyaltyPoints GetLoyaltyPointsAsync(string authToken)
+        public LoyaltyPoints GetLoyaltyPoints(string customerId)
         {
             return MockLoyaltyPoints;
         }

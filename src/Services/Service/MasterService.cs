@@ -48,7 +48,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.GetAsync(url);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<City>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<City>>(res);
             }
             catch (Exception e)
             {
@@ -74,7 +74,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.GetAsync(url);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res);
             }
             catch (Exception e)
             {
@@ -99,7 +99,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.GetAsync(url);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<State>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<State>>(res);
             }
             catch (Exception e)
             {
@@ -118,11 +118,11 @@ namespace Jalvalia.Services.Service
         public async Task<List<City>> GetCitiesByDistrictGuid(Guid stateGuid, Guid districtGuid)
         {
             var url = Constants.baseUri + "/ConsumerAppCityMaster";
-            var sourceObj = new City();
+            var sourceObj = new City
             {
-                sourceObj.StateGuid = stateGuid;
-                sourceObj.DistrictId = districtGuid.ToString();
-            }
+                StateGuid = stateGuid,
+                DistrictId = districtGuid.ToString()
+            };
             List<City> responseData = null;
             var content = new StringContent(JsonConvert.SerializeObject(sourceObj), Encoding.UTF8, "application/json");
             try
@@ -135,7 +135,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.PostAsync(url, content);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<City>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<City>>(res);
             }
             catch (Exception e)
             {
@@ -165,7 +165,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.PostAsync(url, content);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<City>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<City>>(res);
             }
             catch (Exception e)
             {
@@ -198,7 +198,7 @@ namespace Jalvalia.Services.Service
                 // SingleOrDefault throws when the server returns two or more matches; that lands
                 // in the catch and the input pinCode is returned. An empty list gives null and the
                 // same fallback.
-                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res.ToString()).SingleOrDefault();
+                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res).SingleOrDefault();
             }
             catch (Exception e)
             {
@@ -228,7 +228,7 @@ namespace Jalvalia.Services.Service
                 // This method awaits the body read; the others block on .Result inside an async
                 // method.
                 var res = await httpResponseMessage.Content.ReadAsStringAsync();
-                responseData = JsonConvert.DeserializeObject<List<District>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<District>>(res);
             }
             catch (Exception e)
             {
@@ -257,7 +257,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.GetAsync(url);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<bool>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<bool>(res);
             }
             catch (Exception e)
             {
@@ -291,7 +291,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.PostAsync(url, content);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res);
             }
             catch (Exception e)
             {
@@ -325,7 +325,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.PostAsync(url, content);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res);
             }
             catch (Exception e)
             {
@@ -359,7 +359,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.PostAsync(url, content);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<List<PinCode>>(res);
             }
             catch (Exception e)
             {
@@ -390,7 +390,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.GetAsync(url);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                all = JsonConvert.DeserializeObject<List<RequestType>>(res.ToString());
+                all = JsonConvert.DeserializeObject<List<RequestType>>(res);
                 // Descending by name, then entries whose name contains "pre" are moved to the end.
                 // Example: names "Repair", "Pre-install", "Install" come out as "Repair",
                 // "Install", "Pre-install".
@@ -435,7 +435,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.GetAsync(url);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                var all = JsonConvert.DeserializeObject<List<RequestType>>(res.ToString());
+                var all = JsonConvert.DeserializeObject<List<RequestType>>(res);
                 all = all.OrderByDescending(x => x.CallSubTypeName).ToList();
                 foreach (var item in all)
                 {
@@ -471,7 +471,7 @@ namespace Jalvalia.Services.Service
 
                 var httpResponseMessage = await Client.GetAsync(url);
                 var res = httpResponseMessage.Content.ReadAsStringAsync().Result;
-                responseData = JsonConvert.DeserializeObject<YouTubeApi>(res.ToString());
+                responseData = JsonConvert.DeserializeObject<YouTubeApi>(res);
             }
             catch (Exception e)
             {

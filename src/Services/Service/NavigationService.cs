@@ -26,8 +26,8 @@ namespace Jalvalia.Services.Service
                 // Needs MainPage to be a CustomNavigationView with at least two pages on its
                 // stack. Under MainView the cast gives null. With one page the index is -1 and
                 // throws.
-                var mainPage = customNavigation.Navigation.NavigationStack[customNavigation.Navigation.NavigationStack.Count - 2];
-                return mainPage.BindingContext as ViewModelBase;
+                var previousPage = customNavigation.Navigation.NavigationStack[customNavigation.Navigation.NavigationStack.Count - 2];
+                return previousPage.BindingContext as ViewModelBase;
             }
         }
 
@@ -154,8 +154,7 @@ namespace Jalvalia.Services.Service
                 }
                 else
                 {
-                    var param = (Filter)parameter;
-                    page = new ProductSubCategoriesView(param);
+                    page = new ProductSubCategoriesView((Filter)parameter);
                 }
             }
             else if (pageType == typeof(ProductMastersView))
@@ -166,8 +165,7 @@ namespace Jalvalia.Services.Service
                 }
                 else
                 {
-                    var param = (Filter)parameter;
-                    page = new ProductMastersView(param);
+                    page = new ProductMastersView((Filter)parameter);
                 }
             }
             else if (pageType == typeof(ProductCategoriesView))

@@ -41,10 +41,10 @@ namespace Jalvalia.Services.Service
         /// error body that does not parse as a list ends in the catch. A body of "null" gives a
         /// null list, the query then throws, and the result is an empty collection.
         /// </summary>
-        public async Task<ObservableCollection<Jalvalia.Models.ExistingProducts>> GetCustomerProducts()
+        public async Task<ObservableCollection<ExistingProducts>> GetCustomerProducts()
         {
             String url = Constants.baseUri + "/ConsumerAppExisitingPurchases";
-            ObservableCollection<Jalvalia.Models.ExistingProducts> productList = new ObservableCollection<ExistingProducts>();
+            ObservableCollection<ExistingProducts> productList = new ObservableCollection<ExistingProducts>();
 
             ExisitingProductsReq model = new ExisitingProductsReq()
             {
@@ -67,7 +67,7 @@ namespace Jalvalia.Services.Service
                 HttpResponseMessage res = await Client.PostAsync(url, content);
                 var response = await res.Content.ReadAsStringAsync();
 
-                List<Jalvalia.Models.ExistingProducts> tempList = JsonConvert.DeserializeObject<List<Jalvalia.Models.ExistingProducts>>(response.ToString());
+                List<ExistingProducts> tempList = JsonConvert.DeserializeObject<List<ExistingProducts>>(response);
 
                 var tempResult = from i in tempList
                                  orderby i.InvoiceDate descending
@@ -103,9 +103,9 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
                 HttpResponseMessage res = await Client.GetAsync(url);
-                var response = res.Content.ReadAsStringAsync().Result.ToString();
+                var response = res.Content.ReadAsStringAsync().Result;
 
-                List<ProductCategory> tempList = JsonConvert.DeserializeObject<List<ProductCategory>>(response.ToString());
+                List<ProductCategory> tempList = JsonConvert.DeserializeObject<List<ProductCategory>>(response);
 
                 var sortByName = tempList.OrderBy(x => x.Name);
 
@@ -139,9 +139,9 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
                 HttpResponseMessage res = await Client.GetAsync(url);
-                var response = res.Content.ReadAsStringAsync().Result.ToString();
+                var response = res.Content.ReadAsStringAsync().Result;
 
-                List<ProductCategorySubCategory> tempList = JsonConvert.DeserializeObject<List<ProductCategorySubCategory>>(response.ToString());
+                List<ProductCategorySubCategory> tempList = JsonConvert.DeserializeObject<List<ProductCategorySubCategory>>(response);
 
                 var sortbyName = tempList.OrderBy(x => x.ProductCategorySubCategoryName);
 
@@ -175,9 +175,9 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
                 HttpResponseMessage res = await Client.PostAsync(url, content);
-                var response = res.Content.ReadAsStringAsync().Result.ToString();
+                var response = res.Content.ReadAsStringAsync().Result;
 
-                List<ProductMaster> tempList = JsonConvert.DeserializeObject<List<ProductMaster>>(response.ToString());
+                List<ProductMaster> tempList = JsonConvert.DeserializeObject<List<ProductMaster>>(response);
 
                 var sortbyName = tempList.OrderBy(x => x.Name);
 
@@ -223,7 +223,7 @@ namespace Jalvalia.Services.Service
 
                 var response = await res.Content.ReadAsStringAsync();
 
-                responseData = JsonConvert.DeserializeObject<SerialNumberValidity>(response.ToString());
+                responseData = JsonConvert.DeserializeObject<SerialNumberValidity>(response);
             }
             catch (Exception ex)
             {
@@ -246,8 +246,8 @@ namespace Jalvalia.Services.Service
                     throw new Exception();
                 }
                 HttpResponseMessage res = await Client.PostAsync(url, content);
-                var response = res.Content.ReadAsStringAsync().Result.ToString();
-                List<ProductSubCategory> tempList = JsonConvert.DeserializeObject<List<ProductSubCategory>>(response.ToString());
+                var response = res.Content.ReadAsStringAsync().Result;
+                List<ProductSubCategory> tempList = JsonConvert.DeserializeObject<List<ProductSubCategory>>(response);
                 var sortedbyName = tempList.OrderBy(x => x.Name);
 
                 foreach (var obj in sortedbyName.ToList())
@@ -266,10 +266,10 @@ namespace Jalvalia.Services.Service
         /// Returns null on any failure, so a null result does not show whether the server stored
         /// the registration.
         /// </summary>
-        public async Task<Product> RegisterProduct(Product ProductDetails)
+        public async Task<Product> RegisterProduct(Product productDetails)
         {
             String url = Constants.baseUri + "/ConsumerAppProductRegistration";
-            StringContent content = new StringContent(JsonConvert.SerializeObject(ProductDetails), Encoding.UTF8, "application/json");
+            StringContent content = new StringContent(JsonConvert.SerializeObject(productDetails), Encoding.UTF8, "application/json");
 
             Product responseData = null;
             try
@@ -285,7 +285,7 @@ namespace Jalvalia.Services.Service
 
                 var response = res.Content.ReadAsStringAsync().Result;
 
-                responseData = JsonConvert.DeserializeObject<Product>(response.ToString());
+                responseData = JsonConvert.DeserializeObject<Product>(response);
             }
             catch (Exception ex)
             {

@@ -48,7 +48,7 @@ namespace Jalvalia.Services.Service
 
                 var response = res.Content.ReadAsStringAsync().Result;
 
-                responseData = JsonConvert.DeserializeObject<InstallationDemoRequest>(response.ToString());
+                responseData = JsonConvert.DeserializeObject<InstallationDemoRequest>(response);
             }
             catch (Exception ex)
             {
@@ -60,7 +60,7 @@ namespace Jalvalia.Services.Service
         /// <summary>
         /// Returns null on any failure, so callers must check for null before reading the ticket.
         /// </summary>
-        public async Task<Models.ServiceTicketResponse> CreateServiceRequest(ServiceTicketNew request)
+        public async Task<ServiceTicketResponse> CreateServiceRequest(ServiceTicketNew request)
         {
             String url = Constants.baseUri + "/ConsumerAppCreateServiceTicketNew";
 
@@ -79,7 +79,7 @@ namespace Jalvalia.Services.Service
 
                 var response = res.Content.ReadAsStringAsync().Result;
 
-                responseData = JsonConvert.DeserializeObject<Models.ServiceTicketResponse>(response.ToString());
+                responseData = JsonConvert.DeserializeObject<ServiceTicketResponse>(response);
             }
             catch (Exception ex)
             {
@@ -115,14 +115,14 @@ namespace Jalvalia.Services.Service
                 }
 
                 HttpResponseMessage res = await Client.PostAsync(url, content);
-                var response = res.Content.ReadAsStringAsync().Result.ToString();
+                var response = res.Content.ReadAsStringAsync().Result;
 
-                List<ServiceRequestHistory> tempList = JsonConvert.DeserializeObject<List<ServiceRequestHistory>>(response.ToString());
-                var tempordered = from i in tempList
-                                  orderby i.RaisedOn descending
-                                  select i;
+                List<ServiceRequestHistory> tempList = JsonConvert.DeserializeObject<List<ServiceRequestHistory>>(response);
+                var ordered = from i in tempList
+                              orderby i.RaisedOn descending
+                              select i;
 
-                foreach (var obj in tempordered.ToList())
+                foreach (var obj in ordered.ToList())
                 {
                     // An entry is dropped only when both ProductItem and ProductCategory are null
                     // or empty.

@@ -41,28 +41,28 @@ namespace Jalvalia.Services.Service
 
             // state is required. city and pinCode are optional; when null they are sent as JSON
             // null.
-            GeoLocator obj = new GeoLocator
+            GeoLocator request = new GeoLocator
             {
                 State = state.Id.ToString(),
             };
 
             if (city != null)
             {
-                obj.City = city.Id.ToString();
+                request.City = city.Id.ToString();
             }
 
 
             if (pinCode != null)
             {
-                obj.PinCode = pinCode.Id.ToString();
+                request.PinCode = pinCode.Id.ToString();
             }
 
 
-            var json = JsonConvert.SerializeObject(obj);
+            var json = JsonConvert.SerializeObject(request);
 
             StringContent content = new StringContent(json, Encoding.UTF8, "application/json");
             // Created before the try, so any failure returns an empty collection rather than null.
-            ObservableCollection<GeoLocator> responseObj = new ObservableCollection<GeoLocator>();
+            ObservableCollection<GeoLocator> stores = new ObservableCollection<GeoLocator>();
 
             try
             {
@@ -76,9 +76,9 @@ namespace Jalvalia.Services.Service
 
                 var response = await Client.PostAsync(url, content);
 
-                string jsonResult = response.Content.ReadAsStringAsync().Result.ToString();
+                string jsonResult = response.Content.ReadAsStringAsync().Result;
                 List<GeoLocator> result = JsonConvert.DeserializeObject<List<GeoLocator>>(jsonResult);
-                foreach (var r in result) { responseObj.Add(r); }
+                foreach (var r in result) { stores.Add(r); }
             }
             catch (Exception ex)
             {
@@ -86,7 +86,7 @@ namespace Jalvalia.Services.Service
                 logger.Error(ex.Source + "\n\n" + ex.Message + "\n" + ex.StackTrace + "\n=====================================================\n\n");
             }
 
-            return responseObj;
+            return stores;
         }
     }
 }
