@@ -24,5 +24,5 @@ namespace Jalvalia.Models
             return FullAddress;
         }
 
-    };
+    }
 }

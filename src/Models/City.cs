@@ -37,5 +37,5 @@ namespace Jalvalia.Models
             return Name;
         }
 
-    };
+    }
 }

@@ -89,11 +89,10 @@ namespace Jalvalia.Validations
 
         public override bool Equals(object obj)
         {
-            ValidatableObject<T> ob = obj as ValidatableObject<T>;
-            if (ob == null)
+            ValidatableObject<T> other = obj as ValidatableObject<T>;
+            if (other == null)
                 return false;
-            T r = ob.Value;
-            return Equals(this.Value, r);
+            return Equals(this.Value, other.Value);
         }
 
         public override int GetHashCode()

@@ -7,14 +7,14 @@ namespace Jalvalia.Validations.Rules
     public class IsExactLengthRule<T> : IValidationRule<T>
     {
         public string ValidationMessage { get; set; }
-        int _length { get; set; }
+        int _length;
         /// <summary>
         /// Validates length of the string is equals to provided length
         /// </summary>
-        /// <param name="Length">Length of input string</param>
-        public IsExactLengthRule(int Length)
+        /// <param name="length">Length of input string</param>
+        public IsExactLengthRule(int length)
         {
-            _length = Length;
+            _length = length;
         }
         public bool Check(T value)
         {

@@ -11,10 +11,10 @@ namespace Jalvalia.Validations.Rules
         /// <summary>
         /// Validates length of the string is less than or quals to provided length
         /// </summary>
-        /// <param name="MaxLength">Maximum acceptable length of input string</param>
-        public IsMaximumLengthRule(int MaxLength)
+        /// <param name="maxLength">Maximum acceptable length of input string</param>
+        public IsMaximumLengthRule(int maxLength)
         {
-            _maxLength = MaxLength;
+            _maxLength = maxLength;
         }
         public bool Check(T value)
         {

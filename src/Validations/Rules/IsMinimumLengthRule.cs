@@ -11,10 +11,10 @@ namespace Jalvalia.Validations.Rules
         /// <summary>
         /// Validates length of the string is greater than or quals to provided length
         /// </summary>
-        /// <param name="MinLength">Minimum acceptable length of input string</param>
-        public IsMinimumLengthRule(int MinLength)
+        /// <param name="minLength">Minimum acceptable length of input string</param>
+        public IsMinimumLengthRule(int minLength)
         {
-            _minLength = MinLength;
+            _minLength = minLength;
         }
         public bool Check(T value)
         {

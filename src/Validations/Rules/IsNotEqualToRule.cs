@@ -9,10 +9,10 @@ namespace Jalvalia.Validations.Rules
         /// <summary>
         /// Validates provided string is not equal to comparer string
         /// </summary>
-        /// <param name="Comparer">String to compare with actual string</param>
-        public IsNotEqualToRule(T Comparer)
+        /// <param name="comparer">String to compare with actual string</param>
+        public IsNotEqualToRule(T comparer)
         {
-            _comparer = Comparer;
+            _comparer = comparer;
         }
 
         public bool Check(T value)
