@@ -1204,8 +1204,8 @@ namespace Jalvalia.ViewModels
 
         string FormatSerialNumber(string text)
         {
-            var tempText = text.Split('/');
-            return tempText[tempText.Length - 1];
+            var parts = text.Split('/');
+            return parts[parts.Length - 1];
         }
 
         
